@@ -1,0 +1,201 @@
+using System;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.Runtime.InteropServices;
+
+internal delegate void ItemChangedHandler(object sender, ItemChangedEventArgs e);
+
+/// <summary>
+/// Filled by IImage.GetImageInfo. The field order and types must match the native layout.
+/// </summary>
+internal struct ImageInfo
+{
+    public uint ImageFlags;
+    public uint Width;
+    public uint Height;
+    public uint TileWidth;
+    public PixelFormat PixelFormat;
+    public uint Stride;
+    public uint ColorCount;
+    public uint Channels;
+    public uint Reserved;
+    public double DpiX;
+    public double DpiY;
+    public uint ColorSpace;
+}
+
+internal enum ScrollEventKind
+{
+    FingerLift = 0,
+    FingerFlick = 1,
+    FlickFinished = 2,
+}
+
+internal interface IRowContainer
+{
+    void ScrollTo(int position);
+    void SetRowHeight(int height);
+    void NotifyFlick(ScrollEventKind kind);
+    void Refresh();
+    SizeF GetUnitSize();
+}
+
+internal struct IntPoint2
+{
+    public int X;
+    public int Y;
+}
+
+/// <summary>
+/// Filled by IStream.Stat. Sequential layout matches the native storage statistics record; each
+/// IntPoint2 holds a file time as two 32-bit halves.
+/// </summary>
+[StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode)]
+internal struct StorageStat
+{
+    [MarshalAs(UnmanagedType.LPWStr)]
+    public string Name;
+    public int Type;
+    public long Size;
+    public IntPoint2 Modified;
+    public IntPoint2 Accessed;
+    public IntPoint2 Created;
+    public int GrfMode;
+    public int GrfLocksSupported;
+    public Guid ClassId;
+    public int StateBits;
+    public int Reserved;
+}
+
+internal struct LockedBitmapData
+{
+    public uint Width;
+    public uint Height;
+    public int Stride;
+    public PixelFormat PixelFormat;
+    public IntPtr Scan0;
+    public IntPtr Reserved;
+}
+
+/// <summary>
+/// Explicit values; keep the numbering when adding members.
+/// </summary>
+internal enum GdiplusStatus
+{
+    Ok = 0,
+    GenericError = 1,
+    InvalidParameter = 2,
+    OutOfMemory = 3,
+    ObjectBusy = 4,
+    InsufficientBuffer = 5,
+    NotImplemented = 6,
+    Win32Error = 7,
+    WrongState = 8,
+    Aborted = 9,
+    FileNotFound = 10,
+    ValueOverflow = 11,
+    AccessDenied = 12,
+    UnknownImageFormat = 13,
+    FontFamilyNotFound = 14,
+    FontStyleNotFound = 15,
+    NotTrueTypeFont = 16,
+    UnsupportedGdiplusVersion = 17,
+    GdiplusNotInitialized = 18,
+    PropertyNotFound = 19,
+    PropertyNotSupported = 20,
+}
+
+namespace EvreRex
+{
+    public enum Alignment
+    {
+        TopLeft = 0,
+        TopCenter = 1,
+        TopRight = 2,
+        MiddleLeft = 3,
+        MiddleCenter = 4,
+        MiddleRight = 5,
+        BottomLeft = 6,
+        BottomCenter = 7,
+        BottomRight = 8,
+    }
+
+    public enum AnimationDirection
+    {
+        None = 0,
+        LeftToRight = 1,
+        RightToLeft = 2,
+    }
+
+    public enum BackgroundType
+    {
+        Image = 0,
+        StaticBackgroundImage = 1,
+        Solid = 2,
+        Gradient = 3,
+        Transparent = 4,
+    }
+
+    public delegate void GatheringItemEventHandler(object sender, GatheringItemEventArgs args);
+
+    /// <summary>
+    /// For ComImport interfaces, declaration order defines the vtable slots. Reordering, inserting
+    /// or removing a method makes calls land on the wrong native function.
+    /// </summary>
+    [ComImport]
+    [Guid("327ABDAA-072B-11D3-9D7B-0000F81EF32E")]
+    [InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
+    [ComVisible(true)]
+    internal interface IBitmapImage
+    {
+        uint GetSize(out Size size);
+        uint GetPixelFormatID(out PixelFormat pixelFormat);
+        uint LockBits(ref Rectangle rect, uint flags, PixelFormat pixelFormat, out LockedBitmapData lockedBitmapData);
+        uint UnlockBits(ref LockedBitmapData lockedBitmapData);
+        uint GetPalette();
+        uint SetPalette();
+    }
+
+    /// <summary>
+    /// Same signature as TouchListLite.CreateRowItem.
+    /// </summary>
+    public interface IGatheringItem
+    {
+        void GatheringItem(out RowItem anItem, int aRowIndex, ItemStyle aRowItemStyle, bool anIsSelectedRow);
+    }
+
+    [ComImport]
+    [ComVisible(true)]
+    [Guid("327ABDA9-072B-11D3-9D7B-0000F81EF32E")]
+    [InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
+    internal interface IImage
+    {
+        uint GetPhysicalDimension(out Size size);
+        uint GetImageInfo(out ImageInfo info);
+        uint SetImageFlags(uint flags);
+        /// <summary>
+        /// The last argument is passed as a null pointer.
+        /// </summary>
+        uint Draw(IntPtr hdc, ref Rectangle dstRect, IntPtr NULL);
+        uint PushIntoSink();
+        uint GetThumbnail(uint thumbWidth, uint thumbHeight, out IImage thumbImage);
+    }
+
+    [ComImport]
+    [Guid("0000000c-0000-0000-C000-000000000046")]
+    [InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
+    internal interface IStream
+    {
+        void Read([Out] [MarshalAs(UnmanagedType.LPArray, SizeConst = 0)] byte[] pv, int cb, IntPtr pcbRead);
+        void Write([MarshalAs(UnmanagedType.LPArray, SizeConst = 0)] byte[] pv, int cb, IntPtr pcbWritten);
+        void Seek(long dlibMove, int dwOrigin, IntPtr plibNewPosition);
+        void SetSize(long libNewSize);
+        void CopyTo(IStream pstm, long cb, IntPtr pcbRead, IntPtr pcbWritten);
+        void Commit(int grfCommitFlags);
+        void Revert();
+        void LockRegion(long libOffset, long cb, int dwLockType);
+        void UnlockRegion(long libOffset, long cb, int dwLockType);
+        void Stat(out StorageStat pstatstg, int grfStatFlag);
+        void Clone(out IStream ppstm);
+    }
+}

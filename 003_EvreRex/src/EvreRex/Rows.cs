@@ -1,0 +1,229 @@
+#region Using directives
+
+using System;
+using System.Collections;
+using System.Runtime.CompilerServices;
+
+#endregion
+
+namespace EvreRex {
+	/// <summary>
+	/// rows grab items
+	/// </summary>
+	public class Rows : CollectionBase {
+		#region Fields
+
+		private ItemChangedHandler m_RowsChanged;
+		private TouchList m_parent;
+
+		#endregion
+
+		#region Constructor
+
+		public Rows(TouchList aParent) {
+			m_parent = aParent;
+		}
+
+		public Rows(TouchList aParent, int capacity) : base(capacity) {
+			m_parent = aParent;
+		}
+
+		#endregion
+
+		#region Internal RowsChanged add or remove / Notify Observers Logic
+
+		[MethodImpl(MethodImplOptions.Synchronized)]
+		internal void AddChangedHandler(ItemChangedHandler e) {
+			m_RowsChanged += e;
+		}
+
+		[MethodImpl(MethodImplOptions.Synchronized)]
+		internal void RemoveChangedHandler(ItemChangedHandler e) {
+			m_RowsChanged -= e;
+		}
+
+		private void NotifyInternalRowsChanged(ItemChangedEventArgs e) {
+			if (m_RowsChanged != null) {
+				m_RowsChanged(this, e);
+			}
+		}
+
+		#endregion
+
+		#region Internal parent
+
+		internal void SetParent(TouchList aParent) {
+			m_parent = aParent;
+		}
+
+		internal void ClearParent() {
+			m_parent = null;
+		}
+
+		#endregion
+
+		#region Indexers
+
+		/// <summary>
+		/// An out-of-range index returns null instead of throwing; the setter still throws.
+		/// </summary>
+		public Row this[int index] {
+			get {
+				if (index >= 0 && index < List.Count) {
+					return (Row)List[index];
+				}
+				return null;
+			}
+			set { List[index] = value; }
+		}
+
+		#endregion
+
+		#region Parent
+
+		public TouchList Parent {
+			get { return m_parent; }
+		}
+
+		#endregion
+
+		#region Methods
+
+		/// <summary>
+		/// Pads the list with empty rows up to the container's row count before appending, so the
+		/// new row lands at index rowCount. The container count is then set to Count, which
+		/// includes the padding.
+		/// </summary>
+		public int Add(Row anItem) {
+			int rowCount = m_parent.rowContainer.rowCount;
+			if (rowCount > Count) {
+				for (int i = Count; i < rowCount; i++) {
+					Row emptyRow = new Row();
+					emptyRow.SetRowIndex(i);
+					List.Add(emptyRow);
+				}
+			}
+            // Rows added through the public Add and Insert are marked not selectable; AppendRow
+            // leaves selectable as it is.
+            anItem.selectable = false;
+			int index = List.Add(anItem);
+			anItem.SetRowIndex(index);
+			m_parent.rowContainer.rowCount = Count;
+
+			return index;
+		}
+
+		/// <summary>
+		/// Appends without padding and without touching the container's row count, unlike Add.
+		/// </summary>
+		internal int AppendRow(Row anItem) {
+			int index = List.Add(anItem);
+			anItem.SetRowIndex(index);
+			return index;
+		}
+
+		public virtual bool Contains(Row anItem) {
+			return List.Contains(anItem);
+		}
+
+		public virtual int IndexOf(Row anItem) {
+			return List.IndexOf(anItem);
+		}
+
+		public virtual void Insert(int index, Row anItem) {
+			// An index more than one past the container's row count is ignored without error.
+			if (index > m_parent.rowContainer.rowCount + 1) return;
+			// Gaps up to the index are filled with empty rows so List.Insert does not throw for an
+			// index beyond Count.
+			if (index > Count) {
+				for (int i = Count; i < index; i++) {
+					Row emptyRow = new Row();
+					emptyRow.SetRowIndex(i);
+					List.Add(emptyRow);
+				}
+			}
+
+			// The container count grows by one here, while OnRemoveComplete lowers it, so the two
+			// stay in step only for rows added this way.
+			m_parent.rowContainer.rowCount++;
+            anItem.selectable = false;
+			// Rows after the insertion point keep their old row index; only the inserted row is
+			// given its new one.
+			anItem.SetRowIndex(index);
+			List.Insert(index, anItem);
+		}
+
+
+		public virtual void Remove(Row anItem) {
+			List.Remove(anItem);
+		}
+
+
+		#endregion
+
+		#region implemented abstract members of CollectionBase
+
+		/// <summary>
+		/// Performs additional custom processes when clearing the  contents of the <see cref="T:System.Collections.CollectionBase" />
+		/// instance. This member overrides <see cref="M:System.Collections.CollectionBase.OnClear" />.
+		/// </summary>
+		protected override void OnClear() {
+			// Runs before base.OnClear, while List still holds the rows, so their handlers can be
+			// detached.
+			foreach (Row aRow in List) {
+				if ((aRow != null) && (Parent != null)) {
+					Parent.DetachRowItemHandlers(aRow);
+				}
+			}
+
+			if (m_parent != null) {
+				m_parent.rowContainer.rowCount = 0;
+			}
+
+			base.OnClear();
+		}
+
+		/// <summary>
+		/// Performs additional custom processes after inserting a new element into the <see cref="T:System.Collections.CollectionBase" />
+		/// instance. This member overrides <see cref="M:System.Collections.CollectionBase.OnInsertComplete" />.
+		/// </summary>
+		/// <param name="index">The zero-based index at which to insert value.</param>
+		/// <param name="value">The new value of the element at index. </param>
+		protected override void OnInsertComplete(int index, object value) {
+			base.OnInsertComplete(index, value);
+		}
+
+		/// <summary>
+		/// Performs additional custom processes after removing an element from the <see cref="T:System.Collections.CollectionBase" />
+		/// instance. This member overrides <see cref="M:System.Collections.CollectionBase.OnRemoveComplete" />.
+		/// </summary>
+		/// <param name="index">The zero-based index at which <paramref name="value" /> can be found.</param>
+		/// <param name="value">The value of the element to remove from <paramref name="index" />.</param>
+		protected override void OnRemoveComplete(int index, object value) {
+			Row aRow = value as Row;
+			if ((aRow != null) && (Parent != null)) {
+				Parent.DetachRowItemHandlers(aRow);
+			}
+
+			// The guard keeps the container count from going below zero when rows were added
+			// without raising it.
+			if (m_parent != null && m_parent.rowContainer.rowCount > 0) {
+				m_parent.rowContainer.rowCount--;
+			}
+
+			base.OnRemoveComplete(index, value);
+		}
+
+		#endregion
+
+		#region Notify Oberservers Logic
+
+		private void NotifyRowsChanged(object sender, ItemChangedEventArgs e) {
+			if (m_RowsChanged != null) {
+				m_RowsChanged(sender, e);
+			}
+		}
+
+		#endregion
+	}
+}
