@@ -48,9 +48,18 @@ namespace DatabaseSearch
 
 		private SizeF m_Resolution;
 
+		public Form1()
+		{
+			base.Load += this.Form1_Load;
+			this.m_sPath = System.IO.Path.GetDirectoryName(new Uri(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase).LocalPath);
+			this.InitializeComponent();
+			this.m_Resolution = this.DetectResolution();
+			this.m_OldIndex = -1;
+		}
+
 		public static void Main()
 		{
-			Application.Run(DatabaseSearch.My.MyProject.Forms.Form1);
+			Application.Run(new Form1());
 		}
 
 		[DebuggerNonUserCode]
@@ -105,12 +114,12 @@ namespace DatabaseSearch
 			this.TouchList1.Name = "TouchList1";
 			itemStyleText.Alignment = EvreRex.Alignment.MiddleLeft;
 			itemStyleText.BackColor = System.Drawing.Color.Transparent;
-			itemStyleText.DataType = EvreRex.RowItemType.Text;
+			itemStyleText.DataType = EvreRex.RowItemType.RowItemText;
 			itemStyleText.Font = new System.Drawing.Font("Tahoma", 8f);
 			itemStyleText.Name = "Name";
 			itemStyleImage.Alignment = EvreRex.Alignment.MiddleRight;
 			itemStyleImage.BackColor = System.Drawing.Color.Transparent;
-			itemStyleImage.DataType = EvreRex.RowItemType.Image;
+			itemStyleImage.DataType = EvreRex.RowItemType.RowItemImage;
 			itemStyleImage.MarginBottom = 10;
 			itemStyleImage.MarginLeft = 222;
 			itemStyleImage.MarginTop = 9;
@@ -123,7 +132,7 @@ namespace DatabaseSearch
 			itemStyleRectangle.Alignment = EvreRex.Alignment.TopLeft;
 			itemStyleRectangle.BackColor = System.Drawing.Color.Transparent;
 			itemStyleRectangle.BorderColor = System.Drawing.Color.Transparent;
-			itemStyleRectangle.DataType = EvreRex.RowItemType.Rectangle;
+			itemStyleRectangle.DataType = EvreRex.RowItemType.RowItemRectangle;
 			itemStyleRectangle.FillColor = System.Drawing.Color.Gainsboro;
 			itemStyleRectangle.GradientBackground.Color1 = System.Drawing.Color.FromArgb(74, 77, 74);
 			itemStyleRectangle.GradientBackground.Color2 = System.Drawing.Color.Empty;
@@ -136,12 +145,12 @@ namespace DatabaseSearch
 			itemStyleRectangle.Radius = 0f;
 			itemStyleText2.Alignment = EvreRex.Alignment.MiddleLeft;
 			itemStyleText2.BackColor = System.Drawing.Color.Transparent;
-			itemStyleText2.DataType = EvreRex.RowItemType.Text;
+			itemStyleText2.DataType = EvreRex.RowItemType.RowItemText;
 			itemStyleText2.Font = new System.Drawing.Font("Tahoma", 8f);
 			itemStyleText2.Name = "Name";
 			itemStyleImage2.Alignment = EvreRex.Alignment.MiddleRight;
 			itemStyleImage2.BackColor = System.Drawing.Color.Transparent;
-			itemStyleImage2.DataType = EvreRex.RowItemType.Image;
+			itemStyleImage2.DataType = EvreRex.RowItemType.RowItemImage;
 			itemStyleImage2.MarginBottom = 10;
 			itemStyleImage2.MarginLeft = 222;
 			itemStyleImage2.MarginTop = 9;
@@ -154,21 +163,21 @@ namespace DatabaseSearch
 			item2.RowHeight = 35;
 			itemStyleText3.Alignment = EvreRex.Alignment.MiddleLeft;
 			itemStyleText3.BackColor = System.Drawing.Color.Transparent;
-			itemStyleText3.DataType = EvreRex.RowItemType.Text;
+			itemStyleText3.DataType = EvreRex.RowItemType.RowItemText;
 			itemStyleText3.Font = new System.Drawing.Font("Tahoma", 8f, System.Drawing.FontStyle.Bold);
 			itemStyleText3.ForeColor = System.Drawing.Color.White;
 			itemStyleText3.MarginBottom = 20;
 			itemStyleText3.Name = "Name";
 			itemStyleText4.Alignment = EvreRex.Alignment.MiddleLeft;
 			itemStyleText4.BackColor = System.Drawing.Color.Transparent;
-			itemStyleText4.DataType = EvreRex.RowItemType.Text;
+			itemStyleText4.DataType = EvreRex.RowItemType.RowItemText;
 			itemStyleText4.Font = new System.Drawing.Font("Tahoma", 8f);
 			itemStyleText4.ForeColor = System.Drawing.Color.White;
 			itemStyleText4.MarginTop = 18;
 			itemStyleText4.Name = "EnglishName";
 			itemStyleImage3.Alignment = EvreRex.Alignment.MiddleRight;
 			itemStyleImage3.BackColor = System.Drawing.Color.Transparent;
-			itemStyleImage3.DataType = EvreRex.RowItemType.Image;
+			itemStyleImage3.DataType = EvreRex.RowItemType.RowItemImage;
 			itemStyleImage3.MarginBottom = 10;
 			itemStyleImage3.MarginLeft = 222;
 			itemStyleImage3.MarginTop = 9;
@@ -284,9 +293,9 @@ namespace DatabaseSearch
 			base.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Dpi;
 			base.AutoScroll = true;
 			base.ClientSize = new System.Drawing.Size(240, 268);
+			base.Controls.Add(this.TouchList1);
 			base.Controls.Add(this.TPanelVista1);
 			base.Controls.Add(this.SearchBox1);
-			base.Controls.Add(this.TouchList1);
 			base.Menu = this.mainMenu1;
 			base.Name = "Form1";
 			this.Text = "Form1";
@@ -454,7 +463,8 @@ namespace DatabaseSearch
 				ProjectData.SetProjectError(ex);
 				SqlCeException ex2 = ex;
 				MessageBox.Show(ex2.Message);
-				base.Close();
+				// Closed once Load has returned: Mono fails to close a form with a Menu from inside Load.
+				base.BeginInvoke(new MethodInvoker(base.Close));
 				ProjectData.ClearProjectError();
 			}
 		}

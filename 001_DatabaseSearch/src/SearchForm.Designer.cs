@@ -30,7 +30,7 @@ namespace DatabaseSearch {
     public SearchForm() {
       Row.DefaultNormalRowStyle = (int)RowStyles.Normal;
       Row.DefaultSelectedRowStyle = (int)RowStyles.Selected;
-      m_sPath = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase);
+      m_sPath = System.IO.Path.GetDirectoryName(new Uri(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase).LocalPath);
       InitializeComponent();
       m_Resolution = DetectResolution();
       m_OldIndex = -1;
@@ -62,16 +62,16 @@ namespace DatabaseSearch {
       tvbExit = new TVistaButton();
       tImageListQVGA = new EvreRex.TImageList();
 
-      RowStyle rowStyle = new RowStyle();
+      EvreRex.RowStyle rowStyle = new EvreRex.RowStyle();
       ItemStyleText itemStyleText = new ItemStyleText();
       ItemStyleImage itemStyleImage = new ItemStyleImage();
 
-      RowStyle rowStyleAlternative = new RowStyle();
+      EvreRex.RowStyle rowStyleAlternative = new EvreRex.RowStyle();
       ItemStyleRectangle itemStyleRectangle = new ItemStyleRectangle();
       ItemStyleText itemStyleTextAlternative = new ItemStyleText();
       ItemStyleImage itemStyleImageAlternative = new ItemStyleImage();
 
-      RowStyle rowStyleSelected = new RowStyle();
+      EvreRex.RowStyle rowStyleSelected = new EvreRex.RowStyle();
       ItemStyleText itemStyleTextSelected = new ItemStyleText();
       ItemStyleText itemStyleTextEnglish = new ItemStyleText();
       ItemStyleImage itemStyleImageSelected = new ItemStyleImage();
@@ -123,18 +123,18 @@ namespace DatabaseSearch {
       TouchList.Location = new System.Drawing.Point(0, 36);
       TouchList.Name = "TouchList";
 
-      itemStyleText.Alignment = Alignment.Left;
+      itemStyleText.Alignment = EvreRex.Alignment.MiddleLeft;
       itemStyleText.BackColor = System.Drawing.Color.Transparent;
-      itemStyleText.DataType = RowItemType.Text;
+      itemStyleText.DataType = RowItemType.RowItemText;
       itemStyleText.Font = new System.Drawing.Font("Microsoft Sans Serif", 8F);
       itemStyleText.Name = "Name";
 
       //
       // itemStyleImage
       //
-      itemStyleImage.Alignment = Alignment.HorizontalCenter;
+      itemStyleImage.Alignment = EvreRex.Alignment.MiddleRight;
       itemStyleImage.BackColor = System.Drawing.Color.Transparent;
-      itemStyleImage.DataType = RowItemType.Image;
+      itemStyleImage.DataType = RowItemType.RowItemImage;
       itemStyleImage.MarginBottom = 10;
       itemStyleImage.MarginLeft = 222;
       itemStyleImage.MarginTop = 9;
@@ -145,10 +145,10 @@ namespace DatabaseSearch {
       rowStyle.Name = "Normal";
       rowStyle.RowHeight = 35;
 
-      itemStyleRectangle.Alignment = Alignment.Middle;
+      itemStyleRectangle.Alignment = EvreRex.Alignment.TopLeft;
       itemStyleRectangle.BackColor = System.Drawing.Color.Transparent;
       itemStyleRectangle.BorderColor = System.Drawing.Color.Gainsboro;
-      itemStyleRectangle.DataType = RowItemType.Rectangle;
+      itemStyleRectangle.DataType = RowItemType.RowItemRectangle;
       itemStyleRectangle.FillColor = System.Drawing.Color.Gainsboro;
       itemStyleRectangle.GradientBackground.Color1 = System.Drawing.Color.FromArgb(74, 77, 74);
       itemStyleRectangle.GradientBackground.Color2 = System.Drawing.Color.Empty;
@@ -161,18 +161,18 @@ namespace DatabaseSearch {
       itemStyleRectangle.Name = "FilledRectangle";
       itemStyleRectangle.Radius = 0F;
 
-      itemStyleTextAlternative.Alignment = Alignment.Left;
+      itemStyleTextAlternative.Alignment = EvreRex.Alignment.MiddleLeft;
       itemStyleTextAlternative.BackColor = System.Drawing.Color.Transparent;
-      itemStyleTextAlternative.DataType = RowItemType.Text;
+      itemStyleTextAlternative.DataType = RowItemType.RowItemText;
       itemStyleTextAlternative.Font = new System.Drawing.Font("Microsoft Sans Serif", 8F);
       itemStyleTextAlternative.Name = "Name";
 
       //
       // itemStyleImageAlternative
       //
-      itemStyleImageAlternative.Alignment = Alignment.HorizontalCenter;
+      itemStyleImageAlternative.Alignment = EvreRex.Alignment.MiddleRight;
       itemStyleImageAlternative.BackColor = System.Drawing.Color.Transparent;
-      itemStyleImageAlternative.DataType = RowItemType.Image;
+      itemStyleImageAlternative.DataType = RowItemType.RowItemImage;
       itemStyleImageAlternative.MarginBottom = 10;
       itemStyleImageAlternative.MarginLeft = 222;
       itemStyleImageAlternative.MarginTop = 9;
@@ -184,17 +184,17 @@ namespace DatabaseSearch {
       rowStyleAlternative.Name = "Alternative";
       rowStyleAlternative.RowHeight = 35;
 
-      itemStyleTextSelected.Alignment = Alignment.Left;
+      itemStyleTextSelected.Alignment = EvreRex.Alignment.MiddleLeft;
       itemStyleTextSelected.BackColor = System.Drawing.Color.Transparent;
-      itemStyleTextSelected.DataType = RowItemType.Text;
+      itemStyleTextSelected.DataType = RowItemType.RowItemText;
       itemStyleTextSelected.Font = new System.Drawing.Font("Tahoma", 8F, FontStyle.Bold);
       itemStyleTextSelected.ForeColor = System.Drawing.Color.White;
       itemStyleTextSelected.MarginBottom = 20;
       itemStyleTextSelected.Name = "Name";
 
-      itemStyleTextEnglish.Alignment = Alignment.Left;
+      itemStyleTextEnglish.Alignment = EvreRex.Alignment.MiddleLeft;
       itemStyleTextEnglish.BackColor = System.Drawing.Color.Transparent;
-      itemStyleTextEnglish.DataType = RowItemType.Text;
+      itemStyleTextEnglish.DataType = RowItemType.RowItemText;
       itemStyleTextEnglish.Font = new System.Drawing.Font("Tahoma", 8F);
       itemStyleTextEnglish.ForeColor = System.Drawing.Color.White;
       itemStyleTextEnglish.MarginTop = 18;
@@ -203,9 +203,9 @@ namespace DatabaseSearch {
       //
       // itemStyleImageSelected
       //
-      itemStyleImageSelected.Alignment = Alignment.HorizontalCenter;
+      itemStyleImageSelected.Alignment = EvreRex.Alignment.MiddleRight;
       itemStyleImageSelected.BackColor = System.Drawing.Color.Transparent;
-      itemStyleImageSelected.DataType = RowItemType.Image;
+      itemStyleImageSelected.DataType = RowItemType.RowItemImage;
       itemStyleImageSelected.MarginBottom = 10;
       itemStyleImageSelected.MarginLeft = 222;
       itemStyleImageSelected.MarginTop = 9;

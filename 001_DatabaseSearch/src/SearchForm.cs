@@ -40,7 +40,8 @@ namespace DatabaseSearch {
         LoadItems(string.Empty);
       } catch (SqlCeException ex) {
         MessageBox.Show(ex.Message);
-        Close();
+        // Closed once Load has returned: Mono fails to close a form with a Menu from inside Load.
+        BeginInvoke(new MethodInvoker(Close));
         return;
       }
     }

@@ -20,4 +20,15 @@ internal struct DeviceContextHandle
         // Lets the handle be passed directly where an IntPtr HDC is expected.
         return a.handle;
     }
+    /// <summary>
+    /// IntPtrからDeviceContextHandleの明示的変換演算子
+    /// </summary>
+    /// <param name="a">変換するIntPtr</param>
+    /// <returns>変換されたDeviceContextHandle</returns>
+    public static explicit operator DeviceContextHandle(IntPtr a)
+    {
+        DeviceContextHandle result;
+        result.handle = a;
+        return result;
+    }
 }

@@ -8,7 +8,7 @@ using System.Threading;
 using System.Windows.Forms;
 using EvreRex;
 
-internal sealed class RowListControl : UserControl, IRowContainer
+internal sealed partial class RowListControl : UserControl, IRowContainer
 {
     /// <summary>
     /// This is the scale factor from design units to pixels. It is shared by every instance and
@@ -190,16 +190,18 @@ internal sealed class RowListControl : UserControl, IRowContainer
         }
     }
 
-    [MethodImpl(MethodImplOptions.Synchronized)]
-    public void add_SelectedIndexChanged(SelectedIndexChangedEventHandler handler)
+    public event SelectedIndexChangedEventHandler SelectedIndexChanged
     {
-        this.selectedIndexChanged += handler;
-    }
-
-    [MethodImpl(MethodImplOptions.Synchronized)]
-    public void remove_SelectedIndexChanged(SelectedIndexChangedEventHandler handler)
-    {
-        this.selectedIndexChanged -= handler;
+        [MethodImpl(MethodImplOptions.Synchronized)]
+        add
+        {
+            this.selectedIndexChanged += value;
+        }
+        [MethodImpl(MethodImplOptions.Synchronized)]
+        remove
+        {
+            this.selectedIndexChanged -= value;
+        }
     }
 
     protected void OnSelectedIndexChanged(SelectionType selectionType)
@@ -842,7 +844,7 @@ internal sealed class RowListControl : UserControl, IRowContainer
     /// </summary>
     protected string HitTestItem(int rowIndex, int x, int y)
     {
-        RowStyle style;
+        EvreRex.RowStyle style;
         bool isSelected = rowIndex == this.GetSelectedIndex();
         if (isSelected)
         {
@@ -873,7 +875,7 @@ internal sealed class RowListControl : UserControl, IRowContainer
     /// </summary>
     protected int GetRowHeight(int rowIndex)
     {
-        RowStyle style;
+        EvreRex.RowStyle style;
         bool isSelected = rowIndex == this.GetSelectedIndex();
         if (isSelected)
         {
@@ -1281,14 +1283,14 @@ internal sealed class RowListControl : UserControl, IRowContainer
         }
         this.DrawBackground(graphics);
         int top = 0;
-        // Outside Windows CE, only the row styles are drawn as a preview for the designer. On the
-        // device, an empty list shows the empty text.
-        if (System.Environment.OSVersion.Platform != PlatformID.WinCE)
+        // On the Windows desktop (the designer), only the row styles are drawn as a preview.
+        // Elsewhere, an empty list shows the empty text.
+        if (System.Environment.OSVersion.Platform == PlatformID.Win32NT)
         {
             this.DrawDesignerPreview(graphics);
             this.GetScrollBar().Draw(graphics);
         }
-        else if ((this.GetRowCount() == 0) && (System.Environment.OSVersion.Platform == PlatformID.WinCE))
+        else if ((this.GetRowCount() == 0) && (System.Environment.OSVersion.Platform != PlatformID.Win32NT))
         {
             this.DrawEmptyText(graphics, top);
         }
@@ -1304,7 +1306,7 @@ internal sealed class RowListControl : UserControl, IRowContainer
         int top = 0;
         for (int i = 0; i < this.rowStyleList.Count; i++)
         {
-            RowStyle style = this.rowStyleList[i];
+            EvreRex.RowStyle style = this.rowStyleList[i];
             if (style.ShowCursorInDesigner)
             {
                 this.DrawSeparator(graphics, top, style.RowHeight);
@@ -1351,7 +1353,7 @@ internal sealed class RowListControl : UserControl, IRowContainer
             bool isSelected = index == this.GetSelectedIndex();
             // The selected style is only used when the row can be selected. Otherwise the normal
             // style is used even at the selected index.
-            RowStyle style = (isSelected && this.rows[index].IsSelectable) ? this.rowStyleList[row.SelectedRowStyle] : this.rowStyleList[row.NormalRowStyle];
+            EvreRex.RowStyle style = (isSelected && this.rows[index].IsSelectable) ? this.rowStyleList[row.SelectedRowStyle] : this.rowStyleList[row.NormalRowStyle];
             this.DrawSeparator(graphics, top, style.RowHeight);
             if (isSelected && this.rows[index].IsSelectable)
             {
@@ -1786,7 +1788,7 @@ internal sealed class RowListControl : UserControl, IRowContainer
         int index = this.GetFirstVisibleIndex();
         int bottom = -this.firstRowOffset;
         rowTop = -1;
-        // The loop stops at the first row whose bottom edge reaches y. It returns that row's
+        // The loop stops at the first row whose bottom edge lies below y. It returns that row's
         // index, which is one less than the counter after the last increment.
         do
         {
@@ -1800,14 +1802,14 @@ internal sealed class RowListControl : UserControl, IRowContainer
             // that were actually drawn.
             if ((row == null) || row.selectable)
             {
-                break;
+                return -1;
             }
-            RowStyle style = (index == this.GetSelectedIndex()) ? this.rowStyleList[row.SelectedRowStyle] : this.rowStyleList[row.NormalRowStyle];
+            EvreRex.RowStyle style = (index == this.GetSelectedIndex()) ? this.rowStyleList[row.SelectedRowStyle] : this.rowStyleList[row.NormalRowStyle];
             rowTop = bottom;
             bottom += style.RowHeight;
             index++;
         }
-        while (bottom < y);
+        while (bottom <= y);
         return index - 1;
     }
 

@@ -259,8 +259,9 @@ namespace EvreRex
 	        rowStyle.ItemStyles.Add(CreateImageStyle(Alignment.MiddleRight, 200, 4, Strings.dy(-1156663787)));
 
 	        rowStyle.Name = name;
-	        // 36 at unit scale. For example, a unitSize.Height of 2 gives 72, and 1.5 gives 54.
-	        rowStyle.RowHeight = (int)(36f * RowListControl.unitSize.Height);
+	        // 36 design units; the RowHeight getter scales them, so a unitSize.Height of 2 gives 72,
+	        // and 1.5 gives 54.
+	        rowStyle.RowHeight = 36;
 	        return rowStyle;
 	    }
 

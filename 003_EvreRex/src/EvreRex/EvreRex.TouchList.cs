@@ -5,6 +5,27 @@ using System.Runtime.InteropServices;
 
 internal delegate void ItemChangedHandler(object sender, ItemChangedEventArgs e);
 
+internal enum ItemChangeType
+{
+    ContentChanged = 0,
+    AllRowItemsRemoved = 1,
+    RowItemInserted = 2,
+    OneRowItemRemoved = 3,
+}
+
+/// <summary>
+/// The change notice that item styles, row styles and their collections pass up to the list.
+/// </summary>
+internal sealed class ItemChangedEventArgs : EventArgs
+{
+    public readonly ItemChangeType ChangeType;
+
+    public ItemChangedEventArgs(ItemChangeType changeType)
+    {
+        this.ChangeType = changeType;
+    }
+}
+
 /// <summary>
 /// Filled by IImage.GetImageInfo. The field order and types must match the native layout.
 /// </summary>
@@ -197,5 +218,49 @@ namespace EvreRex
         void UnlockRegion(long libOffset, long cb, int dwLockType);
         void Stat(out StorageStat pstatstg, int grfStatFlag);
         void Clone(out IStream ppstm);
+    }
+
+    /// <summary>
+    /// A scroll bar the list draws itself: the list sets its place, size and range, moves Value
+    /// with the first visible row and calls Draw at the end of each paint.
+    /// </summary>
+    public interface IVScrollBar
+    {
+        Point Location { get; set; }
+        Size Size { get; set; }
+        bool Visible { get; set; }
+        int LargeChange { get; set; }
+        int Maximum { get; set; }
+        int Minimum { get; set; }
+        int SmallChange { get; set; }
+        int Value { get; set; }
+        event EventHandler ValueChanged;
+        void Draw(Graphics gr);
+    }
+
+    public delegate void RowItemClickedEventHandler(object sender, RowItemClickedEventArgs e);
+
+    public enum RowItemType
+    {
+        RowItemText = 0,
+        RowItemImage = 1,
+        RowItemCheckBox = 2,
+        RowItemRectangle = 3,
+        RowItemLabel = 4,
+        RowItemImageButton = 5,
+    }
+
+    public delegate void SelectedIndexChangedEventHandler(object sender, SelectedIndexChangedEventArgs e);
+
+    /// <summary>
+    /// What moved the selection.
+    /// </summary>
+    public enum SelectionType
+    {
+        Unknown = 0,
+        ByDeveloper = 1,
+        ByKeyboard = 2,
+        ByMouse = 3,
+        ByDataBindingPositionChanged = 4,
     }
 }

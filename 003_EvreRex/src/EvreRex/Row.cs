@@ -22,10 +22,13 @@ namespace EvreRex {
             get {
                 return this.rowIndex;
             }
+            set {
+                this.rowIndex = value;
+            }
         }
 
         /// <summary>
-        /// The row index is set by the list, not by callers, so RowIndex stays read-only publicly.
+        /// The list sets the row index when it adds or builds the row.
         /// </summary>
         internal void SetRowIndex(int aRowIndex) {
             this.rowIndex = aRowIndex;

@@ -90,31 +90,25 @@ namespace EvreRex {
 		#region Methods
 
 		/// <summary>
-		/// Pads the list with empty rows up to the container's row count before appending, so the
-		/// new row lands at index rowCount. The container count is then set to Count, which
-		/// includes the padding.
+		/// Appends the row at index Count. The container count is raised to Count when the rows
+		/// outgrow it, so setting AllRowsCount to N and adding N rows gives rows 0 to N-1 and a
+		/// count of N.
 		/// </summary>
 		public int Add(Row anItem) {
-			int rowCount = m_parent.rowContainer.rowCount;
-			if (rowCount > Count) {
-				for (int i = Count; i < rowCount; i++) {
-					Row emptyRow = new Row();
-					emptyRow.SetRowIndex(i);
-					List.Add(emptyRow);
-				}
-			}
             // Rows added through the public Add and Insert are marked not selectable; AppendRow
             // leaves selectable as it is.
             anItem.selectable = false;
 			int index = List.Add(anItem);
 			anItem.SetRowIndex(index);
-			m_parent.rowContainer.rowCount = Count;
+			if (Count > m_parent.rowContainer.rowCount) {
+				m_parent.rowContainer.rowCount = Count;
+			}
 
 			return index;
 		}
 
 		/// <summary>
-		/// Appends without padding and without touching the container's row count, unlike Add.
+		/// Appends without touching the container's row count, unlike Add.
 		/// </summary>
 		internal int AppendRow(Row anItem) {
 			int index = List.Add(anItem);

@@ -7,6 +7,7 @@ using System.IO;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Windows.Forms;
+using ImageHandle = SkinImage;
 
 #endregion
 
@@ -84,7 +85,7 @@ namespace EvreRex {
 						// This resolves the assembly that called this setter, which may not be the
 						// one holding the resource.
 						Assembly anAssembly = Assembly.GetCallingAssembly();
-						SetImageData(ImageHandle.LoadImageFromResources(anAssembly, m_Resx));
+						SetImageData(SkinImage.FromResource(anAssembly, m_Resx));
 					} catch (Exception) {
 						// Load failures are shown to the user and swallowed, so m_Data keeps its
 						// previous value.
@@ -144,8 +145,8 @@ namespace EvreRex {
 		}
 
 		protected bool IsDesignMode {
-			// Design mode is taken to be any platform other than Windows CE.
-			get { return (Environment.OSVersion.Platform != PlatformID.WinCE); }
+			// Design mode is taken to be the Windows desktop (the designer).
+			get { return (Environment.OSVersion.Platform == PlatformID.Win32NT); }
 		}
 
 		#endregion
@@ -173,7 +174,7 @@ namespace EvreRex {
 
 			if (!IsDesignMode) {
 				try {
-					SetImageData(ImageHandle.LoadImageFromResources(anAssembly, aResourceName));
+					SetImageData(SkinImage.FromResource(anAssembly, aResourceName));
 				} catch (Exception) {
 					MessageBox.Show("Can not Load Image", "Exception", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
 				}

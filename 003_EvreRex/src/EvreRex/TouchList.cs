@@ -449,7 +449,7 @@ namespace EvreRex
 		}
 		public void ReloadData(AnimationDirection aDirection)
 		{
-			if (aDirection == AnimationDirection.NONE)
+			if (aDirection == AnimationDirection.None)
 			{
 				ReloadData();
 				return;
@@ -464,7 +464,7 @@ namespace EvreRex
 		}
 		public void ReloadData(AnimationDirection aDirection, Rows aRows)
 		{
-			if (aDirection == AnimationDirection.NONE)
+			if (aDirection == AnimationDirection.None)
 			{
 				ReloadData();
 				return;
@@ -609,12 +609,12 @@ namespace EvreRex
 		}
 
 		/// <summary>
-		/// Style changes repaint at once only off Windows CE. On the device the next refresh picks
-		/// them up.
+		/// Style changes repaint at once only on the Windows desktop (the designer). Elsewhere the
+		/// next refresh picks them up.
 		/// </summary>
 		void rTouchList__RowCollectionChanged(object sender, ItemChangedEventArgs e)
 		{
-			if (System.Environment.OSVersion.Platform != PlatformID.WinCE)
+			if (System.Environment.OSVersion.Platform == PlatformID.Win32NT)
 			{
 				this.rowContainer.Invalidate();
 			}
@@ -622,9 +622,9 @@ namespace EvreRex
 
 		internal Row BuildRow(int rowIndex)
 		{
-			// Rows are built only on Windows CE. On any other platform, and for an index at or
+			// Rows are not built on the Windows desktop (the designer). There, and for an index at or
 			// beyond AllRowsCount, this returns null and the caller shows nothing for that index.
-			if (rowIndex >= AllRowsCount || System.Environment.OSVersion.Platform != PlatformID.WinCE)
+			if (rowIndex >= AllRowsCount || System.Environment.OSVersion.Platform == PlatformID.Win32NT)
 				return null;
 
 			Row crtRow = new Row();
@@ -1264,7 +1264,7 @@ namespace EvreRex
 
 			if (aBindingMemberName != null && aBindingMemberName.Equals("*"))
 			{
-				currItem = aRowItem.Checked;
+				this._dataManager.List[aRowIndex] = aRowItem.Checked;
 				return;
 			}
 
@@ -1274,14 +1274,14 @@ namespace EvreRex
 			pd = properties.Find(aBindingMemberName, false);
 			if (pd != null)
 			{
-				// Only a named property that is found is written back. For "*" or an empty member,
-				// only the local variable changes and the bound list is left as it was.
+				// A named property that is found is written through its descriptor. For "*" or an
+				// empty member, the bound item itself is replaced by the value.
 				pd.SetValue(currItem, aRowItem.Checked);
 			}
 			else
 			{
 				if (aBindingMemberName == null || aBindingMemberName.Length == 0)
-					currItem = aRowItem.Checked;
+					this._dataManager.List[aRowIndex] = aRowItem.Checked;
 			}
 		}
 
@@ -1401,11 +1401,11 @@ namespace EvreRex
 		}
 
 		/// <summary>
-		/// On Windows CE the list is redrawn at once. Elsewhere it is only invalidated.
+		/// The list is redrawn at once. On the Windows desktop (the designer) it is only invalidated.
 		/// </summary>
 		public void ForceRefresh()
 		{
-			if (System.Environment.OSVersion.Platform == PlatformID.WinCE)
+			if (System.Environment.OSVersion.Platform != PlatformID.Win32NT)
 			{
 				this.rowContainer.ForceRefresh();
 			}

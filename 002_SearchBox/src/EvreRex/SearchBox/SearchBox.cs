@@ -718,8 +718,8 @@ namespace EvreRex.SearchBox
             if (!this.TextEntered)
             {
                 // Swapping the hint text for an empty string must not look like user input. The
-                // flag makes the next TextChanged be ignored.
-                this._textChanged = true;
+                // flag makes the next TextChanged be ignored; writing "" over "" raises none.
+                this._textChanged = this._innerTextBox.Text != string.Empty;
                 this._innerTextBox.Text = string.Empty;
                 this._innerTextBox.ForeColor = this.ForeColor;
             }
@@ -734,8 +734,8 @@ namespace EvreRex.SearchBox
             this.OnLostFocus(e);
             if (this._innerTextBox.Text == string.Empty)
             {
-                // The flag suppresses the TextChanged that the hint text write raises.
-                this._textChanged = true;
+                // The flag suppresses the TextChanged that the hint text write raises, if any.
+                this._textChanged = this.ShadowText != string.Empty;
                 this.ShowShadowText();
                 this.SetTextEntered(false);
             }

@@ -85,7 +85,7 @@ namespace EvreRex.TransparentControls
 		public TButtonBase()
 		{
 			// Only off the device, where the designer runs, is InitializeComponent called and the
-			// components container created. IsDesignMode uses the same platform test.
+			// components container created.
 			if(System.Environment.OSVersion.Platform != PlatformID.WinCE)
 			{
 				// Required for Windows.Forms Class Composition Designer support
@@ -309,7 +309,8 @@ namespace EvreRex.TransparentControls
 		{
 			get
 			{
-				return (System.Environment.OSVersion.Platform != PlatformID.WinCE);
+				// bug fix for mono
+				return (System.Environment.OSVersion.Platform == PlatformID.Win32NT);
 			}
 		}
 		public int TextMarginLeft
@@ -693,7 +694,8 @@ namespace EvreRex.TransparentControls
 			// Without it, a parent property change raised during painting would call Refresh again
 			// from inside this paint.
 			onPaintEntered = true;
-			if (System.Environment.OSVersion.Platform == PlatformID.WinCE)
+			// bug fix for mono
+			if (System.Environment.OSVersion.Platform != PlatformID.Win32NT)
 			{
 				// Set by the Enabled and parent-property handlers so that the next paint rebuilds
 				// the cache for the new state, not just blits the old bitmap.
@@ -1385,10 +1387,9 @@ namespace EvreRex.TransparentControls
 		}
 
 		/// <summary>
-		/// The icon argument is passed by value, so assigning the loaded image or null here does
-		/// not reach the caller. The caller's object is still disposed, though.
+		/// The caller's icon is disposed and replaced by the one loaded here (null if it fails).
 		/// </summary>
-		internal static void CreateIcon(SkinImage icon, System.Reflection.Assembly assembly, string name, string errorMessage)
+		internal static void CreateIcon(ref SkinImage icon, System.Reflection.Assembly assembly, string name, string errorMessage)
 		{
 			if (assembly == null || name == null || name.Length == 0)
 			{
@@ -1402,8 +1403,8 @@ namespace EvreRex.TransparentControls
 				icon = null;
 			}
 
-			//WinCE
-			if (System.Environment.OSVersion.Platform == PlatformID.WinCE)
+			//WinCE (bug fix for mono)
+			if (System.Environment.OSVersion.Platform != PlatformID.Win32NT)
 			{
                 // A resource that fails to load shows a warning but does not throw, so the control
                 // keeps painting without that icon.

@@ -397,7 +397,7 @@ namespace EvreRex.TransparentControls
             System.Drawing.SolidBrush textBrush = new SolidBrush(this.ForeColor);
 
             // Draw each lines using text size
-            string[] aLines = TButtonBase.GetLinesFromString(e, this.Font, this.Text, rect.Width);
+            string[] aLines = TButtonBase.BreakText(e, this.Font, this.Text, rect.Width);
             // Every line is laid out with the height of the tallest line, so lines of mixed height
             // are spaced evenly. For example, 3 lines with a 14 px max give a 42 px block.
             SizeF myStringSize = new SizeF(0f, 0f);

@@ -187,8 +187,8 @@ namespace EvreRex.TransparentControls
         }
 
         /// <summary>
-        /// On platforms other than WinCE this getter never builds an image, so it returns null
-        /// until a paint has run DrawBackground.
+        /// On Win32NT (the designer) this getter never builds an image, so it returns null until a
+        /// paint has run DrawBackground.
         /// </summary>
         public System.Drawing.Bitmap BackgroundImage
         {
@@ -205,7 +205,8 @@ namespace EvreRex.TransparentControls
 
                     Rectangle rectangle = new Rectangle(0, 0, base.Width, base.Height);
 
-                    if (System.Environment.OSVersion.Platform == PlatformID.WinCE)
+                    // bug fix for mono
+                    if (System.Environment.OSVersion.Platform != PlatformID.Win32NT)
                     {
                         this.DrawBackgroundFromCached(rectangle, this.myBackground, this.mBorderColor);
                     }
@@ -232,7 +233,8 @@ namespace EvreRex.TransparentControls
 
                     Rectangle rectangle = new Rectangle(0, 0, base.Width, base.Height);
 
-                    if (System.Environment.OSVersion.Platform == PlatformID.WinCE)
+                    // bug fix for mono
+                    if (System.Environment.OSVersion.Platform != PlatformID.Win32NT)
                     {
                         this.DrawBackgroundFromCached(rectangle, this.myBackground, this.mBorderColor);
                     }
@@ -335,8 +337,8 @@ namespace EvreRex.TransparentControls
             // Draw the background
             Rectangle bounds = new Rectangle(0, 0, base.Width, base.Height);
 
-            // Call the drawing method
-            if (System.Environment.OSVersion.Platform == PlatformID.WinCE)
+            // Call the drawing method (bug fix for mono)
+            if (System.Environment.OSVersion.Platform != PlatformID.Win32NT)
             {
                 this.DrawBackgroundFromCached(e.Graphics, bounds, this.myBackground, this.mBorderColor);
             }
@@ -506,28 +508,6 @@ namespace EvreRex.TransparentControls
 
             // Fills a rounded rectangle with gradient color.
             mRoundRectangleDrawer.FillRoundRectangle(e, numberRect, this.mRadius, numberRectColor, numberBorderColor);
-        }
-
-        private LinearGradientBrush GetBrush(InkColor numberGradient)
-        {
-            LinearGradientBrush br = new LinearGradientBrush();
-            br.LinearGradientMode = LinearGradientMode.Vertical;
-            // Gradient stops are 0 at the top, 50 in the middle and 100 at the bottom; Color2 and
-            // Color3 both sit at 50 and are skipped when they are Color.Empty.
-            br.AddColor(new GradientColor(0, numberGradient.Color1));
-
-            if (!numberGradient.Color2.Equals(Color.Empty))
-            {
-                br.AddColor(new GradientColor(50, numberGradient.Color2));
-            }
-
-            if (!numberGradient.Color3.Equals(Color.Empty))
-            {
-                br.AddColor(new GradientColor(50, numberGradient.Color3));
-            }
-
-            br.AddColor(new GradientColor(100, numberGradient.Color4));
-            return br;
         }
 
         private delegate void VistaPanelRepaintRealBackground();

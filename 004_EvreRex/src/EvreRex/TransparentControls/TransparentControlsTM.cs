@@ -65,6 +65,15 @@ namespace EvreRex.TransparentControls
 		/// </summary>
 		protected bool ShouldClick=false;
 
+		private string mSoundResource;
+		private string mImageFileIcon;
+		private string mImageResxIcon;
+		private int mTextMarginTopBottom;
+		private int mTextMarginLeftRight;
+		private bool mMouseDown=false;
+		private bool mIsInsideBounds=false;
+		private bool IsAllowInvalidate=false;
+
 		#endregion
 		
 		public TVistaButton()
@@ -137,15 +146,15 @@ namespace EvreRex.TransparentControls
 		/// </summary>
 		public int VibratePeriod
 		{
-			get{ return mVibratePeriod; }
-			set { mVibratePeriod = value; }
+			get{ return TouchMessageShowTimeOut; }
+			set { TouchMessageShowTimeOut = value; }
 		}
 		/// <summary>
 		/// Zero counts as the default and is not serialized.
 		/// </summary>
 		protected virtual bool ShouldSerializeVibratePeriod()
 		{
-			return mVibratePeriod!=0;
+			return TouchMessageShowTimeOut!=0;
 		}
 	#endregion
 		
@@ -157,17 +166,18 @@ namespace EvreRex.TransparentControls
 				mSoundResource = value;
 
 				// The stream is opened only on Windows CE. On the desktop only the name is stored
-				// and mSnd is left as it was.
-				if (Environment.OSVersion.Platform == PlatformID.WinCE)
+				// and TouchMessageSound is left as it was.
+				// bug fix for mono
+				if (Environment.OSVersion.Platform != PlatformID.Win32NT)
 				{
-					if (mSnd!=null)
+					if (TouchMessageSound!=null)
 					{
-						mSnd.Dispose();
-						mSnd=null;
+						TouchMessageSound.Dispose();
+						TouchMessageSound=null;
 					}
 					// The resource is looked up in the assembly whose code called this setter. The
 					// previous stream is disposed first so that it is not leaked.
-					mSnd = Assembly.GetCallingAssembly().GetManifestResourceStream(mSoundResource);
+					TouchMessageSound = Assembly.GetCallingAssembly().GetManifestResourceStream(mSoundResource);
 				}
 			}
 			get
@@ -196,7 +206,7 @@ namespace EvreRex.TransparentControls
 				// Cached faces were drawn for the old bounds, so they are dropped. Refresh paints
 				// at once, but only while the control is visible.
 				base.Height = value;
-				this.InvalidateCachedImages();
+				this.Re_Paint();
 				if(this.Visible)
 					this.Refresh();
 			}
@@ -214,7 +224,7 @@ namespace EvreRex.TransparentControls
 			set 
 			{
 				base.Width = value;
-				this.InvalidateCachedImages();
+				this.Re_Paint();
 				if(this.Visible)
 					this.Refresh();
 			}
@@ -232,7 +242,7 @@ namespace EvreRex.TransparentControls
 			set 
 			{
 				base.Size = value;
-				this.InvalidateCachedImages();
+				this.Re_Paint();
 				if(this.Visible)
 					this.Refresh();
 			}
@@ -248,7 +258,7 @@ namespace EvreRex.TransparentControls
 				if(mOpacity!=value)
 				{
 					mOpacity = value;
-					this.InvalidateCachedImages();
+					this.Re_Paint();
 					this.Invalidate();
 				}
 			}
@@ -280,7 +290,7 @@ namespace EvreRex.TransparentControls
 			set 
 			{ 
 				mRadius = value;
-				InvalidateCachedImages();
+				Re_Paint();
 				this.Invalidate();
 			}
 		}
@@ -514,10 +524,10 @@ namespace EvreRex.TransparentControls
 				// exists.
 				if((null==value)||(value.Length==0))
 				{
-					if(GetIcon()!=null)
+					if(GetIconIcon()!=null)
 					{
-						GetIcon().Dispose();
-						SetIcon(null);
+						GetIconIcon().Dispose();
+						SetIconIcon(null);
 						return;
 					}
 				}
@@ -547,7 +557,7 @@ namespace EvreRex.TransparentControls
 								}
 								else
 								{
-									SetIcon(ImageLoader.LoadFromFile(filename));
+									SetIconIcon(ImageLoader.LoadFromFile(filename));
 								}
 							}
 							catch(Exception)
@@ -582,10 +592,10 @@ namespace EvreRex.TransparentControls
 				
 				if((null==value)||(value.Length==0))
 				{
-					if(GetIcon()!=null)
+					if(GetIconIcon()!=null)
 					{
-						GetIcon().Dispose();
-						SetIcon(null);
+						GetIconIcon().Dispose();
+						SetIconIcon(null);
 						return;
 					}
 				}
@@ -610,8 +620,8 @@ namespace EvreRex.TransparentControls
 									// Resolves to the assembly that called this setter, usually
 									// the form that sets the property.
 									Assembly assembly = System.Reflection.Assembly.GetCallingAssembly();
-									SetIcon(ImageLoader.LoadFromResource(assembly,mImageResxIcon));	
-									mIconSize = new Size( GetIcon().GetSize().Width , GetIcon().GetSize().Height);
+									SetIconIcon(ImageLoader.LoadFromResource(assembly,mImageResxIcon));	
+									mIconSize = new Size( GetIconIcon().GetSize().Width , GetIconIcon().GetSize().Height);
 								}
 							}
 							catch(Exception)
@@ -637,7 +647,7 @@ namespace EvreRex.TransparentControls
 		public void LoadImageResxIconFromAssembly(Assembly anAssembly, string aResourceName)
 		{
 			string tFunctionName = "LoadImageResxIconFromAssembly";
-			TButtonBase.LoadImageResxIconFromAssembly(GetIcon(), anAssembly, aResourceName, tFunctionName);		
+			TButtonBase.CreateIcon(ref iconIcon, anAssembly, aResourceName, tFunctionName);		
 		}
 
 		/// <summary>
@@ -658,10 +668,10 @@ namespace EvreRex.TransparentControls
 		/// </summary>
 		public virtual System.Drawing.Bitmap ImageDesignerIcon
 		{
-			get{ return mImageDesignerIcon; }
+			get{ return imgIcon; }
 			set 
 			{ 
-				mImageDesignerIcon = value; 
+				imgIcon = value; 
 				// Outside design mode the value is stored but no repaint is requested.
 				if(!IsDesignMode)
 					return;
@@ -671,16 +681,16 @@ namespace EvreRex.TransparentControls
 
 		protected virtual bool ShouldSerializeImageDesignerIcon()
 		{
-			return (mImageDesignerIcon!=null);
+			return (imgIcon!=null);
 		}
 
 		#endregion
 		
 		public Point IconPosition
 		{
-			get { return mIconPosition; }
-			set { mIconPosition = value;
-				InvalidateCachedImages();
+			get { return iconALocation; }
+			set { iconALocation = value;
+				Re_Paint();
 				Invalidate(); }
 		}
 
@@ -688,7 +698,7 @@ namespace EvreRex.TransparentControls
 		{
 			// (2,2) is the default position and is not serialized.
 			Point p = new Point(2,2);
-			return (mIconPosition.X!=p.X || mIconPosition.Y!=p.Y);
+			return (iconALocation.X!=p.X || iconALocation.Y!=p.Y);
 		}
 
 		public int TextMarginTopBottom
@@ -696,7 +706,7 @@ namespace EvreRex.TransparentControls
 			get { return mTextMarginTopBottom;}
 			// Only a change drops the cached faces and repaints.
 			set { if(mTextMarginTopBottom!=value) { mTextMarginTopBottom=value;
-					InvalidateCachedImages();
+					Re_Paint();
 					Invalidate();}
 			}
 		}
@@ -709,7 +719,7 @@ namespace EvreRex.TransparentControls
 		{
 			get {return mTextMarginLeftRight;}
 			set {if(mTextMarginLeftRight !=value) { mTextMarginLeftRight=value;
-					InvalidateCachedImages();
+					Re_Paint();
 					Invalidate(); }
 			}
 		}
@@ -767,7 +777,7 @@ namespace EvreRex.TransparentControls
 
 			if(this.Visible)
 			{
-				InvalidateCachedImages();
+				Re_Paint();
 				Invalidate();
 			}
 		}
@@ -797,7 +807,7 @@ namespace EvreRex.TransparentControls
 
 
 			this.Focus();
-			base.InvalidateCachedImages();
+			base.Re_Paint();
 			
 			// Refresh shows the pressed face at once instead of waiting for the paint message.
 			this.Refresh();
@@ -820,7 +830,7 @@ namespace EvreRex.TransparentControls
 			}
 			
 			bool currentState ;
-			currentState =IsInside(e.X,e.Y);
+			currentState =IsValidPoint(e.X,e.Y);
 			// Repaints only when the touch crosses the boundary, which toggles the pressed face as
 			// it slides out and back in.
 			if(currentState == mIsInsideBounds)
@@ -829,7 +839,7 @@ namespace EvreRex.TransparentControls
 			}
 
 			mIsInsideBounds = currentState;
-			base.InvalidateCachedImages();
+			base.Re_Paint();
 			Invalidate();
 
 			base.OnMouseMove (e);
@@ -852,21 +862,21 @@ namespace EvreRex.TransparentControls
 			base.Capture=false;
 			mMouseDown=false;
 			mIsInsideBounds=false;
-			this.InvalidateCachedImages();
+			this.Re_Paint();
 			this.Refresh();
 
 			// Vibration, sound and Click happen only for a release inside the bounds.
-			if(!IsInside(e.X,e.Y))
+			if(!IsValidPoint(e.X,e.Y))
 			{
 				return;
 			}
 
 			Vibrate();
-			if(mSnd!=null)
+			if(TouchMessageSound!=null)
 			{
-				PlaySound(mSnd);
+				PlaySound(TouchMessageSound);
 				// Rewinds the stream so that the next click plays the sound from the start.
-				mSnd.Position=0;
+				TouchMessageSound.Position=0;
 			}
 		
 			base.OnMouseUp (e);
@@ -922,7 +932,7 @@ namespace EvreRex.TransparentControls
 					this.mGradientBackgroundDisabled.PropertyChanged-=new System.ComponentModel.PropertyChangedEventHandler(OnColor_PropertyChanged);
 					this.mGradientBackgroundFocused.PropertyChanged-=new System.ComponentModel.PropertyChangedEventHandler(OnColor_PropertyChanged);
 
-					InvalidateCachedImages();
+					Re_Paint();
 					base.Dispose(true);						
 				}	
 
@@ -933,7 +943,7 @@ namespace EvreRex.TransparentControls
 		/// <summary>
 		/// Drops all four faces. The next paint rebuilds the one for the current state.
 		/// </summary>
-		override internal void InvalidateCachedImages()
+		override internal void Re_Paint()
 		{
 			if(imgIdle!=null)
 			{
@@ -955,26 +965,26 @@ namespace EvreRex.TransparentControls
 				imgUp.Dispose();
 				imgUp=null;
 			}
-			base.InvalidateCachedImages();
+			base.Re_Paint();
 		}
 
 		protected override void OnResize(EventArgs e)
 		{
 			base.OnResize (e);
-			InvalidateCachedImages();
+			Re_Paint();
 		}
 
 		protected override void OnGotFocus(System.EventArgs e)
 		{
 			this.mFocused = true;
-			InvalidateCachedImages();
+			Re_Paint();
 			Invalidate();
 			base.OnGotFocus(e);
 		}
 		protected override void OnLostFocus(System.EventArgs e)
 		{
 			this.mFocused = false;
-			InvalidateCachedImages();
+			Re_Paint();
 			Invalidate();
 			base.OnLostFocus(e);
 		}
@@ -984,16 +994,16 @@ namespace EvreRex.TransparentControls
 		/// The chain below that stores the bitmap must keep the same order, or a face ends up in
 		/// the wrong cache slot.
 		/// </summary>
-		override internal void PaintButton(Graphics g,Point location)
+		override internal void DrawSkin(Graphics g,Point location)
 		{
-			this.mIsIconDrawn=false;
+			this.useIconMouseDown=false;
 
 			// Without AutoSize the scale is reset to 1:1.
-			if(!mAutoSize)
+			if(!boolAutoScaleMode)
 			{
-				mScaleFactor = new SizeF(1,1);
+				scaleFactor = new SizeF(1,1);
 			}
-			PaintBackground(g, location);
+			DrawBackground(g, location);
 			Bitmap bitmap=null;
 
 			InkColor theBrush;
@@ -1041,7 +1051,8 @@ namespace EvreRex.TransparentControls
 			Rectangle r = new Rectangle(location.X,location.Y,this.Bounds.Width,this.Bounds.Height);
 			// The desktop draws straight to the target each time with no caching. On Windows CE
 			// the cached state bitmap is used, or created when it is null.
-			if(Environment.OSVersion.Platform != PlatformID.WinCE)
+			// bug fix for mono
+			if(Environment.OSVersion.Platform == PlatformID.Win32NT)
 			{
 				this.DrawGradientRectangle(g,r,theBrush,theBorder);
 			}
@@ -1069,16 +1080,16 @@ namespace EvreRex.TransparentControls
 			}
 
 			this.DrawIconCF(g, location);
-			PaintText(g, location);
+			DrawText(g, location);
 			this.OnPainted (g,location);
 		}
 
 		/// <summary>
 		/// Has no focused state, and renders through a temporary bitmap on every paint.
 		/// </summary>
-		override internal void PaintDesktop(Graphics g,Point location)
+		override internal void DrawSkinDesktop(Graphics g,Point location)
 		{
-			this.mIsIconDrawn=false;
+			this.useIconMouseDown=false;
 			Rectangle r = new Rectangle(location.X,location.Y,this.Bounds.Width,this.Bounds.Height);
 
 			InkColor theBrush=this.mGradientBackground;
@@ -1096,7 +1107,7 @@ namespace EvreRex.TransparentControls
 			}			
 			this.CE5ImageGradient(g,r,theBrush,theBorder);
 			this.DrawIconDesktop(g, location);
-			PaintText(g, location);
+			DrawText(g, location);
 		}
 
 		
@@ -1136,7 +1147,7 @@ namespace EvreRex.TransparentControls
 					
 					// The background is painted first so the rounded corners show what lies behind
 					// the control.
-					this.PaintBackground(g, new Point(0,0));
+					this.DrawBackground(g, new Point(0,0));
 
 					this.DrawGradientRectangle(g, r, theColors, theBorder);
 
@@ -1167,57 +1178,6 @@ namespace EvreRex.TransparentControls
 			this.mGDIP.GradientRectangle(g,r,mRadius, theColors, theBorder);
 		}
 
-		/// <summary>
-		/// Fills through the device context without smoothing, then strokes a 1-pixel border with
-		/// antialiasing on Windows CE.
-		/// </summary>
-		private void DrawItemGradientAllAccell(Graphics g, Rectangle rect, float radius, InkColor theColors, Color theBorder)
-		{
-			float strokesize = 1;
-			
-			RectangleF __rect = (RectangleF) rect;
-		
-			// g must not be drawn on until ReleaseHdc is called.
-			IntPtr hdc = g.GetHdc();
-			using(GdiCanvas gTemp = new GdiCanvas((HdcHandle)hdc))
-			{
-				if(Environment.OSVersion.Platform == PlatformID.WinCE)
-				{
-					gTemp.SetSmoothingMode(CanvasMode.None);
-				}
-				GradientDescriptor b = this.GetGradientBrush(theColors);
-				gTemp.FillRoundedRectangle(b,__rect,radius);
-				if(Environment.OSVersion.Platform == PlatformID.WinCE)
-				{
-					gTemp.SetSmoothingMode(CanvasMode.AntiAlias);
-				}
-
-				using(StrokePen p = new StrokePen(theBorder,strokesize))
-				{
-					gTemp.DrawRoundedRectangle(p ,__rect.X, __rect.Y, __rect.Width, __rect.Height, radius);
-				}
-			}
-			g.ReleaseHdc(hdc);
-		}
-
-		private GradientDescriptor GetGradientBrush(InkColor theColors)
-		{
-			GradientDescriptor gp = new GradientDescriptor();
-			gp.Mode = GradientMode.Vertical;
-			
-			// Stops at 0, 49, 50 and 100 give a hard edge across the middle. Color2 and Color3 are
-			// skipped when Empty, and Color1 and Color4 are always added. With the defaults the
-			// face runs from (177,216,233) to (57,99,175), jumps to (0,64,128), then ends at
-			// (57,99,175).
-			gp.AddStop(new GradientStop(0, theColors.Color1));
-			if(!theColors.Color2.Equals(Color.Empty))
-				gp.AddStop(new GradientStop(49, theColors.Color2));
-			if(!theColors.Color3.Equals(Color.Empty))
-				gp.AddStop(new GradientStop(50, theColors.Color3));
-			gp.AddStop(new GradientStop(100, theColors.Color4));
-            
-			return gp;
-		}
 		#endregion
 	}
 	 
