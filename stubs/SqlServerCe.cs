@@ -1,8 +1,10 @@
 // Stand-in for SQL Server Compact (System.Data.SqlServerCe), which this machine lacks. It hands the
 // work on to SQLite through Mono.Data.Sqlite, so the program's SQL runs as written, and keeps what
 // the program relies on from SQL Server Compact: "Data source=<path>" with Windows separators, a
-// missing database file is an error (SQLite would create it), COUNT(...) comes back as Int32, and a
-// reader stays open while other commands run on the same connection.
+// missing database file is an error (SQLite would create it), COUNT(...) comes back as Int32, a
+// reader stays open while other commands run on the same connection, and text sorts as SQL Server
+// Compact sorts it: case-insensitive, by culture ("Pâté" before "Pavlova"). The database file
+// declares its text columns COLLATE NOCASE, and the stand-in gives NOCASE that comparison.
 using System;
 using System.Data.Common;
 using System.IO;
@@ -17,10 +19,24 @@ namespace System.Data.SqlServerCe
 		}
 	}
 
+	[SqliteFunction(Name = "NOCASE", FuncType = FunctionType.Collation)]
+	internal class CultureNoCaseCollation : SqliteFunction
+	{
+		public override int Compare(string param1, string param2)
+		{
+			return string.Compare(param1, param2, StringComparison.InvariantCultureIgnoreCase);
+		}
+	}
+
 	public class SqlCeConnection : IDisposable
 	{
 		internal readonly SqliteConnection Connection;
 		private readonly string m_Path;
+
+		static SqlCeConnection()
+		{
+			SqliteFunction.RegisterFunction(typeof(CultureNoCaseCollation));
+		}
 
 		public SqlCeConnection(string connectionString)
 		{
