@@ -351,6 +351,31 @@ namespace DatabaseSearch.Tests
 		}
 
 		[Fact]
+		public void ImageFromFileLoadsTheFileBesideTheLibrary()
+		{
+			string file = Path.Combine(Path.GetDirectoryName(new Uri(typeof(TImage).Assembly.CodeBase).LocalPath), "red.png");
+			using (Bitmap red = new Bitmap(16, 16))
+			{
+				using (Graphics g = Graphics.FromImage(red))
+					g.Clear(Color.Red);
+				red.Save(file, ImageFormat.Png);
+			}
+			TImage image = new TImage();
+			image.ImageFromFile = "red.png";
+			File.Delete(file);
+			TouchListLite lite = new TouchListLite();
+			lite.Bounds = new Rectangle(0, 0, 240, 197);
+			lite.ImageList = new TImageList();
+			lite.ImageList.Images.Add(image);
+			lite.Items = new[] { "0|Title|Subtitle|0" };
+			form.Controls.Add(lite);
+			form.Show();
+			Pump(50);
+			using (Bitmap shown = Capture((TouchList)lite.Controls[0]))
+				Assert.Equal(Color.Red.ToArgb(), shown.GetPixel(12, 18).ToArgb());
+		}
+
+		[Fact]
 		public void TouchListLiteRowHeightIsScaledOnce()
 		{
 			FieldInfo unitSize = typeof(TouchList).Assembly.GetType("RowListControl").GetField("unitSize", BindingFlags.Static | BindingFlags.NonPublic);

@@ -62,9 +62,9 @@ namespace EvreRex {
 				// resolved next to the executing assembly's CodeBase.
 				if (m_Filename != null && !IsDesignMode) {
 					// Path to Assembly file
-					string path = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase);
+					string path = Path.GetDirectoryName(new Uri(Assembly.GetExecutingAssembly().GetName().CodeBase).LocalPath);
 					// full path to File
-					string fileName = path + "\\" + value;
+					string fileName = Path.Combine(path, value);
 					// Replacing m_Data here does not dispose the previous handle, unlike the Load
 					// methods.
 					SetImageData(ImageHandle.FromFile(fileName));

@@ -536,8 +536,8 @@ namespace EvreRex.TransparentControls
 				// base of "\App\Ctl.dll" and a value of "ok.png" give "\App\ok.png".
 				if((mImageFileIcon!=null) && !(IsDesignMode))
 				{
-					string path = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase);
-					string filename = path + "\\" + value;
+					string path = System.IO.Path.GetDirectoryName(new Uri(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase).LocalPath);
+					string filename = System.IO.Path.Combine(path, value);
 					if(!System.IO.File.Exists(filename))
 					{
 						System.Windows.Forms.MessageBox.Show("File not found!","Control",System.Windows.Forms.MessageBoxButtons.OK,System.Windows.Forms.MessageBoxIcon.Warning,MessageBoxDefaultButton.Button1);
