@@ -8,6 +8,7 @@ using System.Windows.Forms;
 using EvreRex;
 using Mono.Data.Sqlite;
 using Xunit;
+using static DatabaseSearch.Tests.WindowMessages;
 
 namespace DatabaseSearch.Tests
 {
@@ -18,7 +19,6 @@ namespace DatabaseSearch.Tests
 	/// </summary>
 	public class ProgramTests
 	{
-		const int WM_KEYDOWN = 0x0100, WM_KEYUP = 0x0101, WM_CHAR = 0x0102, WM_MOUSEMOVE = 0x0200, WM_LBUTTONDOWN = 0x0201, WM_LBUTTONUP = 0x0202;
 		const int RowHeight = 35;
 
 		static readonly MethodInfo ProgramMain = typeof(SearchForm).Assembly.EntryPoint;
@@ -74,24 +74,6 @@ namespace DatabaseSearch.Tests
 			const BindingFlags all = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
 			FieldInfo field = owner.GetType().GetField(name, all);
 			return (T)(field != null ? field.GetValue(owner) : owner.GetType().GetProperty(name, all).GetValue(owner, null));
-		}
-
-		static void Send(Control control, int msg, int wParam, int x = 0, int y = 0)
-		{
-			Message m = Message.Create(control.Handle, msg, (IntPtr)wParam, (IntPtr)(((y & 0xffff) << 16) | (x & 0xffff)));
-			typeof(Control).GetMethod("WndProc", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(control, new object[] { m });
-		}
-
-		static void Type(Control searchBox, string text)
-		{
-			Control inner = searchBox.Controls[0];
-			inner.Focus();
-			foreach (char c in text)
-			{
-				Send(inner, WM_KEYDOWN, char.ToUpper(c));
-				Send(inner, WM_CHAR, c);
-				Send(inner, WM_KEYUP, char.ToUpper(c));
-			}
 		}
 
 		static void Tap(Control control, int x, int y)
@@ -184,7 +166,7 @@ namespace DatabaseSearch.Tests
 		public void TypingFiltersByNameInAnyCaseAndClearingListsAllAgain()
 		{
 			Run(ProgramMain,
-				form => Type(Member<Control>(form, "SearchBox"), "ch"),
+				form => Type(Member<Control>(form, "SearchBox").Controls[0], "ch"),
 				form =>
 				{
 					TouchList list = Member<TouchList>(form, "TouchList");
@@ -229,7 +211,7 @@ namespace DatabaseSearch.Tests
 		public void DraggingFarAfterASearchKeepsEveryRowOnItsOwnProduct()
 		{
 			Run(ProgramMain,
-				form => Type(Member<Control>(form, "SearchBox"), "a"),
+				form => Type(Member<Control>(form, "SearchBox").Controls[0], "a"),
 				form =>
 				{
 					// One long move, farther than the list is high, then a quick release.
@@ -294,7 +276,7 @@ namespace DatabaseSearch.Tests
 					TouchList list = Member<TouchList>(form, "TouchList1");
 					AssertRowsShow(list, Products(""));
 					Assert.Equal(36, list.Top);
-					Type(Member<Control>(form, "SearchBox1"), "ch");
+					Type(Member<Control>(form, "SearchBox1").Controls[0], "ch");
 				},
 				form =>
 				{

@@ -14,8 +14,6 @@ namespace DatabaseSearch.Tests
     /// </summary>
     public class SearchBoxTests : IDisposable
     {
-        const int WM_KEYDOWN = 0x0100, WM_KEYUP = 0x0101, WM_CHAR = 0x0102, WM_LBUTTONDOWN = 0x0201, WM_LBUTTONUP = 0x0202;
-
         readonly Form form = new Form();
         readonly SearchBox box = new SearchBox();
         readonly Button other = new Button();
@@ -45,31 +43,16 @@ namespace DatabaseSearch.Tests
             get { return (TextBox)box.Controls[0]; }
         }
 
-        // Keys and clicks go in as the window messages Mono makes of them (SendKeys needs a window
-        // manager to find the active form).
-        void Send(Control control, int msg, int wParam, int x = 0, int y = 0)
-        {
-            Message m = Message.Create(control.Handle, msg, (IntPtr)wParam, (IntPtr)((y << 16) | x));
-            typeof(Control).GetMethod("WndProc", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(control, new object[] { m });
-        }
-
         void Type(string keys)
         {
-            Inner.Focus();
-            foreach (char c in keys)
-            {
-                int key = c == '\r' ? (int)Keys.Return : char.ToUpper(c);
-                Send(Inner, WM_KEYDOWN, key);
-                Send(Inner, WM_CHAR, c);
-                Send(Inner, WM_KEYUP, key);
-            }
+            WindowMessages.Type(Inner, keys);
         }
 
         void Click(int x, int y)
         {
             Cursor.Position = box.PointToScreen(new Point(x, y));
-            Send(box, WM_LBUTTONDOWN, 1, x, y);
-            Send(box, WM_LBUTTONUP, 0, x, y);
+            WindowMessages.Send(box, WindowMessages.WM_LBUTTONDOWN, 1, x, y);
+            WindowMessages.Send(box, WindowMessages.WM_LBUTTONUP, 0, x, y);
         }
 
         void Leave()

@@ -76,13 +76,12 @@ namespace DatabaseSearch.Tests
 		// Delivers a mouse message to the control's window procedure, as a tap does.
 		static void Mouse(Control control, int msg, int x, int y)
 		{
-			Message m = Message.Create(control.Handle, msg, (IntPtr)(msg == WM_LBUTTONUP ? 0 : 1), (IntPtr)(((y & 0xffff) << 16) | (x & 0xffff)));
-			Call(control, "WndProc", m);
+			WindowMessages.Send(control, msg, msg == WM_LBUTTONUP ? 0 : 1, x, y);
 		}
 
 		static void Call(Control control, string name, object arg)
 		{
-			typeof(Control).GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic, null, new Type[] { name == "WndProc" ? typeof(Message).MakeByRefType() : arg.GetType() }, null)
+			typeof(Control).GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic, null, new Type[] { arg.GetType() }, null)
 				.Invoke(control, new object[] { arg });
 		}
 
