@@ -7,6 +7,7 @@ using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.InteropServices;
 using System.Threading;
 using System.Windows.Forms;
 using EvreRex;
@@ -236,6 +237,54 @@ namespace DatabaseSearch.Tests
 			Assert.Equal(Enumerable.Range(0, gathered.Count), gathered);
 			Tap(list, 100, 100);
 			Assert.Contains("ByMouse", events.Last());
+		}
+
+		[DllImport("libX11.so.6")]
+		static extern IntPtr XOpenDisplay(IntPtr name);
+
+		[DllImport("libX11.so.6")]
+		static extern int XCloseDisplay(IntPtr display);
+
+		[DllImport("libXtst.so.6")]
+		static extern int XTestFakeMotionEvent(IntPtr display, int screen, int x, int y, ulong delay);
+
+		[DllImport("libXtst.so.6")]
+		static extern int XTestFakeButtonEvent(IntPtr display, uint button, bool press, ulong delay);
+
+		// Holds the real left button at a screen point for the given time, then taps the points
+		// given after it. Another thread does this while this one handles the press.
+		static void Hold(Point at, int milliseconds, params Point[] then)
+		{
+			IntPtr display = XOpenDisplay(IntPtr.Zero);
+			XTestFakeMotionEvent(display, -1, at.X, at.Y, 0);
+			XTestFakeButtonEvent(display, 1, true, 0);
+			Thread input = new Thread(delegate() {
+				XTestFakeButtonEvent(display, 1, false, (ulong)milliseconds);
+				foreach (Point point in then)
+				{
+					XTestFakeMotionEvent(display, -1, point.X, point.Y, 200);
+					XTestFakeButtonEvent(display, 1, true, 0);
+					XTestFakeButtonEvent(display, 1, false, 0);
+				}
+				XCloseDisplay(display);
+			});
+			input.Start();
+			while (input.IsAlive)
+				Pump(50);
+			Pump(300);
+		}
+
+		[Fact]
+		public void HeldPressOpensTheContextMenuAndAQuickTapSelects()
+		{
+			TouchList list = ProgramList(30);
+			list.ContextMenu = new ContextMenu(new[] { new MenuItem("Item", delegate { events.Add("item"); }) });
+			list.ContextMenu.Popup += delegate { events.Add("popup"); };
+			Point row = list.PointToScreen(new Point(100, 80));
+			Hold(row, 100);
+			Assert.Equal(new[] { "changed 2 ByMouse" }, events);
+			Hold(row, 800, new Point(row.X + 20, row.Y + 10));
+			Assert.Equal(new[] { "changed 2 ByMouse", "popup", "item" }, events);
 		}
 
 		[Fact]
