@@ -30,6 +30,7 @@ internal static class ContextMenuHelper
 		{
 			display = XOpenDisplay(IntPtr.Zero);
 		}
+		IntPtr rootWindow = XDefaultRootWindow(display);
 		Point press = Control.FromHandle(hwnd).PointToScreen(e.Location);
 		Size tolerance = SystemInformation.DragSize;
 		Stopwatch held = Stopwatch.StartNew();
@@ -38,7 +39,7 @@ internal static class ContextMenuHelper
 			IntPtr root, child;
 			int x, y, winX, winY;
 			uint mask;
-			XQueryPointer(display, XDefaultRootWindow(display), out root, out child, out x, out y, out winX, out winY, out mask);
+			XQueryPointer(display, rootWindow, out root, out child, out x, out y, out winX, out winY, out mask);
 			if (((mask & Button1Mask) == 0) || (Math.Abs(x - press.X) > tolerance.Width) || (Math.Abs(y - press.Y) > tolerance.Height))
 			{
 				return false;
