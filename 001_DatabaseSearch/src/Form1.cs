@@ -69,6 +69,14 @@ namespace DatabaseSearch
 			{
 				components.Dispose();
 			}
+			if (disposing && this.m_Connection != null)
+			{
+				if (this.m_Reader != null)
+				{
+					this.m_Reader.Dispose();
+				}
+				this.m_Connection.Dispose();
+			}
 			base.Dispose(disposing);
 		}
 
@@ -495,10 +503,16 @@ namespace DatabaseSearch
 			}
 			// Old rows are cleared first so the rows added below match the new count exactly.
 			this.TouchList1.Rows.Clear();
+			if (this.m_Reader != null)
+			{
+				this.m_Reader.Dispose();
+			}
 			this.m_Reader = sqlCeCommand.ExecuteReader();
 			// The count uses a separate query with the same filter, so the number of list rows
 			// equals the number of records the reader will return.
 			this.TouchList1.AllRowsCount = Conversions.ToInteger(sqlCeCommand2.ExecuteScalar());
+			sqlCeCommand.Dispose();
+			sqlCeCommand2.Dispose();
 			this.ApplyRowStyles();
 			this.TouchList1.SelectedIndex = 0;
 			this.TouchList1.JumpToTheTop();

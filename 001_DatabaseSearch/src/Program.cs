@@ -6,7 +6,7 @@ namespace DatabaseSearch {
   /// Entry point; the message loop runs until the search form closes.
   /// </summary>
   static class Program {
-    [MTAThread]
+    [STAThread]
     static void Main() {
       Application.Run(new SearchForm());
     }

@@ -23,9 +23,13 @@ namespace DatabaseSearch {
     }
 
     /// <summary>
-    /// Releases the database connection when the form closes.
+    /// Releases the reader and the database connection when the form closes.
     /// </summary>
     private void SearchForm_Closed(object sender, EventArgs e) {
+      if (m_Reader != null) {
+        m_Reader.Dispose();
+        m_Reader = null;
+      }
       if (m_Connection != null) {
         m_Connection.Close();
         m_Connection.Dispose();
@@ -68,10 +72,16 @@ namespace DatabaseSearch {
       }
 
       this.TouchList.Rows.Clear();
+      if (m_Reader != null) {
+        m_Reader.Dispose();
+      }
       // The reader stays open after this method returns and is consumed lazily as rows are
-      // gathered, so the count and the reader must come from the same filter.
+      // gathered, so the count and the reader must come from the same filter. It keeps what it
+      // needs of its command until it is disposed.
       m_Reader = cmd.ExecuteReader();
       this.TouchList.AllRowsCount = (int)cmd2.ExecuteScalar();
+      cmd.Dispose();
+      cmd2.Dispose();
 
       ApplyRowStyles();
 
