@@ -90,6 +90,18 @@ namespace DatabaseSearch.Tests
         }
 
         [Fact]
+        public void MovingTheInnerBoxRaisesParentChangedAndNoHandleCreated()
+        {
+            TextBox inner = Inner;
+            List<string> events = new List<string>();
+            inner.ParentChanged += (s, e) => events.Add("ParentChanged");
+            inner.HandleCreated += (s, e) => events.Add("HandleCreated");
+            box.Controls.Remove(inner);
+            form.Controls.Add(inner);
+            Assert.Equal(new[] { "ParentChanged", "ParentChanged" }, events);
+        }
+
+        [Fact]
         public void EnterRaisesEnterPressedAndAddsNoNewline()
         {
             int entered = 0;

@@ -21,7 +21,7 @@ internal sealed partial class SubclassTextBox : System.Windows.Forms.TextBox {
 	}
 
 	protected override void OnParentChanged(System.EventArgs e) {
-		base.OnHandleCreated(e);
+		base.OnParentChanged(e);
 
 		// Index -4 is GWL_WNDPROC; the previous procedure is saved so unhandled messages can still
 		// be passed on.
