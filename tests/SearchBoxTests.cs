@@ -90,6 +90,15 @@ namespace DatabaseSearch.Tests
         }
 
         [Fact]
+        public void TextSetWhileTheHintShowsIsDrawnInForeColor()
+        {
+            Leave();
+            Assert.Equal(Color.Gray, Inner.ForeColor);
+            box.Text = "c";
+            Assert.Equal(box.ForeColor, Inner.ForeColor);
+        }
+
+        [Fact]
         public void MovingTheInnerBoxRaisesParentChangedAndNoHandleCreated()
         {
             TextBox inner = Inner;

@@ -273,6 +273,7 @@ namespace EvreRex.SearchBox
                 }
                 else
                 {
+                    this._innerTextBox.ForeColor = this.ForeColor;
                     SetTextEntered(true);
                 }
             }
