@@ -148,9 +148,9 @@ namespace EvreRex.SearchBox
                 {
                     base.BackColor = value;
                     this._innerTextBox.BackColor = value;
-                    // Inner fill and mask colours derive from BackColor, so the cached area image
-                    // is rebuilt. The button mask is kept.
-                    this.RedrawInnerTextBoxAreaImage(RefreshFlags.MainArea);
+                    // Inner fill and mask colours derive from BackColor, so both cached images are
+                    // rebuilt.
+                    this.RedrawInnerTextBoxAreaImage(RefreshFlags.MainArea | RefreshFlags.Buttons);
                 }
             }
         }
@@ -404,6 +404,7 @@ namespace EvreRex.SearchBox
                 // discarded by a resize, RedrawClearButton must run again before this call,
                 // because it is the only place that recreates _maskBitmap.
                 e.Graphics.DrawImage(this._maskBitmap, r, 0, 0, r.Width, r.Height, GraphicsUnit.Pixel, imgAttributes);
+                imgAttributes.Dispose();
             }
             base.OnPaint(e);
         }
@@ -426,8 +427,10 @@ namespace EvreRex.SearchBox
         /// <param name="disposing"></param>
         protected override void Dispose(bool disposing)
         {
-            // The button mask bitmap is not released here; only the main area image is discarded.
+            // Both cached images are released. GDI+ is not shut down here, as a shutdown would end
+            // it for every control in the process.
             this.DiscardMainAreaImage();
+            this.DiscardButtonsImage();
             base.Dispose(disposing);
         }
 
@@ -511,6 +514,7 @@ namespace EvreRex.SearchBox
         /// <param name="e">Event arguments</param>
         protected override void OnMouseDown(MouseEventArgs e)
         {
+            base.OnMouseDown(e);
             // Magnifying-glass clicks are detected on mouse down, independent of whether any text
             // is entered.
             Point tmp = new Point(e.X, e.Y);
@@ -675,7 +679,7 @@ namespace EvreRex.SearchBox
         {
             Color Darkgray = Color.FromArgb(175, 177, 179);
             // The mask is only built when absent. DiscardButtonsImage forces a rebuild when the
-            // size changes.
+            // size or BackColor changes.
             if (this._maskBitmap == null)
             {
                 ControlBounds r = this.ClearButtonRectangle();
@@ -893,10 +897,12 @@ namespace EvreRex.SearchBox
 
             string fontFamily = this._innerTextBox.Font.Name;
             FontStyle fontStyle = this._innerTextBox.Font.Style;
+            Font oldFont = this._innerTextBox.Font;
 
             // The font is a quarter of the control height, divided by the scale factor. For 36 px
             // at 1x this is 9.
             this._innerTextBox.Font = new Font(fontFamily, this.Height / 4f / _the_scaleFactor.Height, fontStyle);
+            oldFont.Dispose();
         }
 
         /// <summary>
