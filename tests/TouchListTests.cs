@@ -462,5 +462,15 @@ namespace DatabaseSearch.Tests
 				Assert.Equal(0, bitmap.GetPixel(3, 20).A);
 			}
 		}
+
+		[Fact]
+		public void TextStyleSerializesAnotherFontFamily()
+		{
+			MethodInfo shouldSerializeFont = typeof(ItemStyleText).GetMethod("ShouldSerializeFont", BindingFlags.Instance | BindingFlags.NonPublic);
+			ItemStyleText text = new ItemStyleText();
+			Assert.False((bool)shouldSerializeFont.Invoke(text, null));
+			text.Font = new Font("DejaVu Serif", 8F, FontStyle.Regular);
+			Assert.True((bool)shouldSerializeFont.Invoke(text, null));
+		}
 	}
 }

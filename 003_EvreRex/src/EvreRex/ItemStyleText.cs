@@ -12,8 +12,8 @@ namespace EvreRex {
 	public class ItemStyleText : ItemStyle {
 
 		/// <summary>
-		/// Default font is 8pt regular; ShouldSerializeFont compares only size and style, so a
-		/// different family at 8pt regular is not serialized.
+		/// Default font is 8pt regular in the face named here; ShouldSerializeFont compares the face
+		/// asked for as well as size and style, so a different family at 8pt regular is serialized.
 		/// </summary>
 		private Font font = new Font(Strings.dy(-1156665334), 8f, FontStyle.Regular);
 
@@ -44,7 +44,7 @@ namespace EvreRex {
 		}
 
 		protected virtual bool ShouldSerializeFont() {
-			return ((font.Size != 8f) || (font.Style != FontStyle.Regular));
+			return ((font.Size != 8f) || (font.Style != FontStyle.Regular) || (font.OriginalFontName != Strings.dy(-1156665334)));
 		}
 
 		public Color ForeColor {
@@ -146,10 +146,12 @@ namespace EvreRex {
 			StringFormat format = CreateStringFormat();
 			if (textWrapEnabled) {
 				DrawWrappedText(gr, font, value, bounds, format);
+				format.Dispose();
 				return;
 			}
 			SolidBrush brush = BrushCache.aks(foreColor);
 			gr.DrawString(value, font, brush, bounds, format);
+			format.Dispose();
 		}
 
 		private void DrawWrappedText(Graphics gr, Font textFont, string text, Rectangle bounds, StringFormat format) {
@@ -191,15 +193,16 @@ namespace EvreRex {
 			}
 			lineBounds = new Rectangle(left, top, bounds.Width, ((int) lineHeight));
 			Region clip = new Region(bounds);
-			// Clipping to the item bounds keeps overflowing lines out of neighbouring items; the
-			// clip is reset before returning.
-			gr.Clip = clip;
+			// Clipping to the item bounds, within the caller's clip, keeps overflowing lines out of
+			// neighbouring items; the caller's clip is restored before returning.
+			System.Drawing.Drawing2D.GraphicsState state = gr.Save();
+			gr.IntersectClip(clip);
 			lineBounds.Height = ((int) lineHeight);
 			for (int line = 0; (line < lines.Length); line = (line + 1)) {
 				gr.DrawString(lines[line], textFont, brush, lineBounds, format);
 				lineBounds.Y = (lineBounds.Y + ((int) lineHeight));
 			}
-			gr.ResetClip();
+			gr.Restore(state);
 			clip.Dispose();
 			clip = null;
 			brush.Dispose();
@@ -280,8 +283,10 @@ namespace EvreRex {
 						}
 					} else {
 						// A single word wider than the width is still placed alone on its own line
-						// and is clipped rather than broken.
-						lines.Add(line);
+						// and is clipped rather than broken; no empty line is added before it.
+						if (line.Length > 0) {
+							lines.Add(line);
+						}
 						line = word;
 					}
 				}
