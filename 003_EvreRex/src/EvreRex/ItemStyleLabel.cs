@@ -40,8 +40,8 @@ namespace EvreRex
         }
 
         /// <summary>
-        /// The default font matches the check in ShouldSerializeFont; size and style are compared,
-        /// not the face name.
+        /// The default font matches the check in ShouldSerializeFont; size, style and the face name
+        /// asked for are compared.
         /// </summary>
         Font font = new Font("Tahoma", 8.0f, FontStyle.Regular);
         public Font Font
@@ -54,6 +54,10 @@ namespace EvreRex
             {
                 if (font != value)
                 {
+                    if (font != null)
+                    {
+                        font.Dispose();
+                    }
                     font = value;
                     this.RaisePropertyChanged_Invalidate();
                 }
@@ -61,7 +65,7 @@ namespace EvreRex
         }
         protected virtual bool ShouldSerializeFont()
         {
-            return ((font.Size != 8.0f) || (font.Style != FontStyle.Regular));
+            return ((font.Size != 8.0f) || (font.Style != FontStyle.Regular) || (font.OriginalFontName != "Tahoma"));
         }
 
         Color foreColor = SystemColors.ControlText;
@@ -126,8 +130,8 @@ namespace EvreRex
         }
 
         /// <summary>
-        /// The font is owned and disposed here, so a font assigned through Font must not be shared
-        /// with other users.
+        /// The font is owned and disposed here, and when Font replaces it, so a font assigned through
+        /// Font must not be shared with other users.
         /// </summary>
         public override void Dispose()
         {
@@ -183,6 +187,8 @@ namespace EvreRex
 				var brush = BrushUtils.GetBrushLive(foreColor);
 				aGr.DrawString(text, font, brush, itemRect, format);
             }
+
+            format.Dispose();
         }
 
         /// <summary>
@@ -233,10 +239,11 @@ namespace EvreRex
 
             stringRect = new Rectangle(i_x, i_y, rect.Width, (int)max_height);
             
-			// The clip keeps overflowing lines inside the row; ResetClip afterwards clears any
-			// clip the caller had set.
+			// The clip, within the caller's clip, keeps overflowing lines inside the row; the
+			// caller's clip is restored afterwards.
 			System.Drawing.Region clipRegion = new System.Drawing.Region(rect);
-            g.Clip = clipRegion;
+            System.Drawing.Drawing2D.GraphicsState state = g.Save();
+            g.IntersectClip(clipRegion);
 
             stringRect.Height = (int)max_height;
             for (int i = 0; i < words.Length; ++i)
@@ -245,7 +252,7 @@ namespace EvreRex
                 stringRect.Y += (int)max_height;
             }
 
-            g.ResetClip();
+            g.Restore(state);
 
 			clipRegion.Dispose();
 			clipRegion = null;
@@ -328,12 +335,12 @@ namespace EvreRex
             line = line.Replace(@"\r", @" ");
             line = line.Replace(@"\n", @" ");
             line = line.Replace(@"\t", @" ");
-            // Slashes and hyphens are swapped for placeholders that are never changed back, so the
-            // placeholder text is what gets drawn on wrapped lines.
+            // Slashes and hyphens are swapped for placeholders, which are changed back before the
+            // line is split into words, so the words keep their slashes and hyphens.
             line = line.Replace(@"/", @"{$s1}");
             line = line.Replace(@"-", @"{$s2}");
 
-            String[] words_internal = line.Split(' ');
+            String[] words_internal = line.Replace(@"{$s1}", @"/").Replace(@"{$s2}", @"-").Split(' ');
 
             // The list capacity is only a hint; a width of zero here would throw on division.
             List<String> lines = new List<string>(line.Length / width);
@@ -358,8 +365,11 @@ namespace EvreRex
                     }
                     else
                     {
-                        // If the first word alone does not fit, an empty first line is added.
-                        lines.Add(sLine);
+                        // If the first word alone does not fit, no empty first line is added.
+                        if (sLine.Length > 0)
+                        {
+                            lines.Add(sLine);
+                        }
                         sLine = word;
                     }
                 }
