@@ -231,8 +231,8 @@ namespace EvreRex
                 indicatorHeight = width;
             }
 
-            float currentPosValue = this.Value;
-            // The offset uses Value as it stands and does not subtract Minimum.
+            float currentPosValue = this.Value - this.Minimum;
+            // The offset uses Value less Minimum, its place within the range.
             int indicatorOffsetY = (int)((currentPosValue / totalItemsValue) * this.Size.Height);
             if (indicatorOffsetY > this.Size.Height - indicatorHeight)
             {

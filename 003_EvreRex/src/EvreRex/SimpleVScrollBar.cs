@@ -152,10 +152,10 @@ namespace EvreRex {
 					Thumpsize = (int)minThumpSize;
 				}
 
-				float dotsOutByCursor = (float)Value;
+				float dotsOutByCursor = (float)(Value - Minimum);
 
-				// Value is not offset by Minimum. Example: Value 50, range 100, height 200 gives
-				// 100, then capped at the height less the thumb.
+				// Value is offset by Minimum. Example: Value 50, Minimum 0, range 100, height 200
+				// gives 100, then capped at the height less the thumb.
 				int ThumbPosition = (int)(Size.Height * (dotsOutByCursor / fullRange));
 				if (ThumbPosition > (Size.Height - Thumpsize)) {
 					ThumbPosition = Size.Height - Thumpsize;
