@@ -118,9 +118,10 @@ namespace EvreRex {
 		public ItemStyles ItemStyles {
 			get { return (m_ItemStyles); }
 			set {
-				// Handlers attached to the old ItemStyles in the constructor are not moved to the
-				// new instance.
+				// Changes in the new ItemStyles are forwarded as in the constructor; the handler
+				// attached to the old instance stays on it.
 				m_ItemStyles = value;
+				m_ItemStyles.AddInternalItemStylesChanged(delegate(object sender, ItemChangedEventArgs e) { RaiseChanged(e); });
 				RaiseContentChanged();
 			}
 		}

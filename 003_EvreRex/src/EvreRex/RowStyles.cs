@@ -167,6 +167,16 @@ namespace EvreRex {
 			base.OnRemoveComplete(index, value);
 		}
 
+		/// <summary>
+		/// A style replaced through the indexer is unhooked as on remove, and the new one hooked
+		/// as on insert.
+		/// </summary>
+		protected override void OnSetComplete(int index, object oldValue, object newValue) {
+			OnRemoveComplete(index, oldValue);
+			OnInsertComplete(index, newValue);
+			base.OnSetComplete(index, oldValue, newValue);
+		}
+
 		#endregion
 
 		#region Internal RowStylesChanged / Notify Observers Logic

@@ -141,6 +141,18 @@ namespace EvreRex {
 			base.OnRemoveComplete(index, value);
 		}
 
+		/// <summary>
+		/// An image replaced through the indexer is unhooked and disposed as on remove, and the new
+		/// one hooked as on insert; putting an image back in its own place changes nothing.
+		/// </summary>
+		protected override void OnSetComplete(int index, object oldValue, object newValue) {
+			if (oldValue != newValue) {
+				OnRemoveComplete(index, oldValue);
+				OnInsertComplete(index, newValue);
+			}
+			base.OnSetComplete(index, oldValue, newValue);
+		}
+
 
 		#endregion
 
