@@ -65,9 +65,12 @@ namespace EvreRex {
 					string path = Path.GetDirectoryName(new Uri(Assembly.GetExecutingAssembly().GetName().CodeBase).LocalPath);
 					// full path to File
 					string fileName = Path.Combine(path, value);
-					// Replacing m_Data here does not dispose the previous handle, unlike the Load
-					// methods.
+					// The previous handle is disposed once the new one has loaded.
+					ImageHandle oldData = m_Data;
 					SetImageData(ImageHandle.FromFile(fileName));
+					if (oldData != null) {
+						oldData.Dispose();
+					}
 				}
 			}
 		}
@@ -85,7 +88,11 @@ namespace EvreRex {
 						// This resolves the assembly that called this setter, which may not be the
 						// one holding the resource.
 						Assembly anAssembly = Assembly.GetCallingAssembly();
+						ImageHandle oldData = m_Data;
 						SetImageData(SkinImage.FromResource(anAssembly, m_Resx));
+						if (oldData != null) {
+							oldData.Dispose();
+						}
 					} catch (Exception) {
 						// Load failures are shown to the user and swallowed, so m_Data keeps its
 						// previous value.
