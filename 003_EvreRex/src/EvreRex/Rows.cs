@@ -141,10 +141,13 @@ namespace EvreRex {
 			// stay in step only for rows added this way.
 			m_parent.rowContainer.rowCount++;
             anItem.selectable = false;
-			// Rows after the insertion point keep their old row index; only the inserted row is
-			// given its new one.
+			// The inserted row and the rows after it, which move up one, are given their new row
+			// index.
 			anItem.SetRowIndex(index);
 			List.Insert(index, anItem);
+			for (int i = index + 1; i < Count; i++) {
+				this[i].SetRowIndex(i);
+			}
 		}
 
 
@@ -203,6 +206,10 @@ namespace EvreRex {
 			// without raising it.
 			if (m_parent != null && m_parent.rowContainer.rowCount > 0) {
 				m_parent.rowContainer.rowCount--;
+			}
+			// The rows after the removed one move down one and are given their new row index.
+			for (int i = index; i < Count; i++) {
+				this[i].SetRowIndex(i);
 			}
 
 			base.OnRemoveComplete(index, value);
