@@ -385,7 +385,7 @@ namespace EvreRex
 		}
 		protected virtual bool ShouldSerializeScrollBarColor()
 		{
-			if (Color.DarkGray.Equals(ScrollBarColor) == true)
+			if (Color.DarkGray.Equals(ScrollBarColor) == false)
 				return true;
 			else
 				return false;
@@ -1131,6 +1131,9 @@ namespace EvreRex
 			// AllRowsCount.
 			if (aIndex >= 0 && aIndex <= this.AllRowsCount)
 			{
+				// The new row is inserted first, so that BuildRow fills it instead of appending a
+				// row of its own or refilling the row already at that index.
+				this.rowContainer.Rows.Insert(aIndex, new Row());
 				this.rowContainer.rowCount = this.DataManager.Count;
 
 				Row newRow = BuildRow(aIndex);
@@ -1141,7 +1144,6 @@ namespace EvreRex
 					// for the same index clears its items and makes it selectable again.
 					newRow.selectable = false;
 
-					this.rowContainer.Rows.Insert(aIndex, newRow);
 					this.rowContainer.rowCount = this.DataManager.Count;
 					ForceRefresh();
 				}
@@ -1176,10 +1178,11 @@ namespace EvreRex
 		{
 			if (aIndex >= 0 && aIndex < AllRowsCount)
 			{
-				// The count is lowered before the row is removed so that the two stay in step. For
-				// example, deleting index 3 out of 10 rows leaves a count of 9.
-				this.rowContainer.rowCount--;
-				this.rowContainer.Rows.RemoveAt(aIndex);
+				// The item's row is removed only if it has been built, and the count then follows
+				// the bound list. For example, deleting index 3 out of 10 rows leaves a count of 9.
+				if (aIndex < this.rowContainer.Rows.Count)
+					this.rowContainer.Rows.RemoveAt(aIndex);
+				this.rowContainer.rowCount = this.DataManager.Count;
 				ForceRefresh();
 			}
 		}
@@ -1245,7 +1248,9 @@ namespace EvreRex
 			pd = properties.Find(aBindingMemberName, false);
 			if (pd != null)
 			{
-				aRowItem.Checked = System.Convert.ToBoolean((pd.GetValue(currItem).ToString()));
+				// A null or database null value leaves the box unchecked.
+				object value = pd.GetValue(currItem);
+				aRowItem.Checked = (value != null && !System.Convert.IsDBNull(value)) && System.Convert.ToBoolean(value.ToString());
 			}
 			else
 			{
@@ -1453,6 +1458,11 @@ namespace EvreRex
 			if (rowContainer != null)
 			{
 				rowContainer.SelectedIndexChanged -= new SelectedIndexChangedEventHandler(rTouchList__SelectedIndexChange);
+			}
+			if (_dataManager != null)
+			{
+				_dataManager.ListChanged -= _contextChangedEvent;
+				_dataManager.PositionChanged -= _positionChangedEvent;
 			}
 		}
 
