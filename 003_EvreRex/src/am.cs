@@ -87,13 +87,14 @@ internal sealed class TextRowSource : IGatheringItem
             return ret;
         }
 
-        // Convert.ToInt32 throws FormatException for non-numeric text and OverflowException for
-        // out-of-range text, so such a line aborts UpdateRows instead of being reported. An empty
-        // field gives a FormatException.
-        ret.ImageIndex = Convert.ToInt32(spltItem[0]);
+        // An image field that is empty, not a number or out of range leaves IsInvalid true, so
+        // UpdateRows reports the line and goes on with the next.
+        if (!int.TryParse(spltItem[0], out ret.ImageIndex) || !int.TryParse(spltItem[3], out ret.SecondaryImageIndex))
+        {
+            return ret;
+        }
         ret.Title = spltItem[1];
         ret.Subtitle = spltItem[2];
-        ret.SecondaryImageIndex = Convert.ToInt32(spltItem[3]);
         ret.IsInvalid = false;
 
         return ret;
