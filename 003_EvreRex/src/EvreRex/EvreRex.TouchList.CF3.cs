@@ -906,11 +906,11 @@ namespace EvreRex
 
 		/// <summary>
 		/// Every text style receives the same Items entry, so the main text and the subtext show
-		/// the same string. Image styles and indexes greater than Length get an empty RowItem.
+		/// the same string. Image styles and indexes at or beyond Length get an empty RowItem.
 		/// </summary>
 		internal void CreateRowItem(out RowItem anItem, int aRowIndex, ItemStyle aRowItemStyle, bool anIsSelectedRow)
 		{
-			if (aRowIndex > _items.Length)
+			if (aRowIndex >= _items.Length)
 			{
 				anItem = new RowItem();
 				return;
