@@ -116,6 +116,11 @@ internal sealed partial class RowListControl : UserControl, IRowContainer
                 if ((this.GetSelectedIndex() + 1) < this.GetRowCount())
                 {
                     int next = this.GetSelectedIndex() + 1;
+                    // Unselectable rows are skipped, as the key handler does.
+                    while (((next + 1) < this.GetRowCount()) && !this.GetRow(next).IsSelectable)
+                    {
+                        next++;
+                    }
                     this.SetSelectedIndex(next);
                     this.EnsureVisible(next, true, SelectionType.ByKeyboard);
                 }
@@ -123,6 +128,10 @@ internal sealed partial class RowListControl : UserControl, IRowContainer
             else if ((this.GetSelectedIndex() - 1) >= 0)
             {
                 int previous = this.GetSelectedIndex() - 1;
+                while ((previous > 0) && !this.GetRow(previous).IsSelectable)
+                {
+                    previous--;
+                }
                 this.SetSelectedIndex(previous);
                 this.EnsureVisible(previous, true, SelectionType.ByKeyboard);
             }
@@ -1510,6 +1519,10 @@ internal sealed partial class RowListControl : UserControl, IRowContainer
         if (this.cursorBitmap == null)
         {
             this.cursorBitmap = new Bitmap(bounds.Width, bounds.Height);
+            if (null != this.cursorAttributes)
+            {
+                this.cursorAttributes.Dispose();
+            }
             this.cursorAttributes = new ImageAttributes();
             this.cursorAttributes.SetColorKey(this.transparentKey, this.transparentKey);
             using (Graphics cursorGraphics = Graphics.FromImage(this.cursorBitmap))
@@ -1875,6 +1888,11 @@ internal sealed partial class RowListControl : UserControl, IRowContainer
             this.cursorBitmap.Dispose();
             this.cursorBitmap = null;
         }
+        if (null != this.cursorAttributes)
+        {
+            this.cursorAttributes.Dispose();
+            this.cursorAttributes = null;
+        }
         if (null != this.backGraphics)
         {
             this.backGraphics.Dispose();
@@ -1915,6 +1933,7 @@ internal sealed partial class RowListControl : UserControl, IRowContainer
             this.backBuffer = null;
         }
         this.UpdateLayout();
+        base.OnResize(e);
     }
 
     /// <summary>
