@@ -472,5 +472,131 @@ namespace DatabaseSearch.Tests
 			text.Font = new Font("DejaVu Serif", 8F, FontStyle.Regular);
 			Assert.True((bool)shouldSerializeFont.Invoke(text, null));
 		}
+
+		// Rows, the bound list and the designer's serialization.
+
+		[Fact]
+		public void InsertingOrRemovingARowRenumbersTheRowsAfterIt()
+		{
+			TouchList list = new TouchList();
+			list.AllRowsCount = 3;
+			for (int i = 0; i < list.AllRowsCount; i++)
+				list.Rows.Add(new Row());
+			list.Rows.Insert(1, new Row());
+			Assert.Equal(new[] { 0, 1, 2, 3 }, Enumerable.Range(0, list.Rows.Count).Select(i => list.Rows[i].RowIndex));
+			list.Rows.RemoveAt(0);
+			Assert.Equal(new[] { 0, 1, 2 }, Enumerable.Range(0, list.Rows.Count).Select(i => list.Rows[i].RowIndex));
+		}
+
+		// A list bound to the source, each row showing its item through the display member.
+		TouchList Bound(object source, string displayMember)
+		{
+			TouchList list = new TouchList();
+			list.Bounds = new Rectangle(0, 0, 240, 197);
+			form.Controls.Add(list);
+			form.Show();
+			list.DisplayMember = displayMember;
+			list.DataSource = source;
+			Pump(50);
+			return list;
+		}
+
+		static IEnumerable<string> Texts(TouchList list)
+		{
+			return Enumerable.Range(0, list.Rows.Count).Select(i => ((RowItemText)list.Rows[i].Items.Values.Single()).Text);
+		}
+
+		[Fact]
+		public void ItemsAddedToTheBoundListGetOneRowEach()
+		{
+			BindingList<string> values = new BindingList<string> { "a", "b" };
+			TouchList list = Bound(values, "*");
+			values.Add("c");
+			Assert.Equal(new[] { "a", "b", "c" }, Texts(list));
+			values.Insert(0, "z");
+			Pump(50);
+			Assert.Equal(new[] { "z", "a", "b", "c" }, Texts(list));
+			Assert.Equal(4, list.AllRowsCount);
+		}
+
+		[Fact]
+		public void ItemsDeletedFromTheBoundListLoseTheirRows()
+		{
+			BindingList<string> values = new BindingList<string>(Enumerable.Range(0, 30).Select(i => "v" + i).ToList());
+			TouchList list = Bound(values, "*");
+			Assert.True(list.Rows.Count < 25);
+			values.RemoveAt(25);
+			Assert.Equal(29, list.AllRowsCount);
+			values.RemoveAt(0);
+			Pump(50);
+			Assert.Equal(28, list.AllRowsCount);
+			Assert.Equal("v1", Texts(list).First());
+		}
+
+		[Fact]
+		public void BoundCheckBoxWithoutAValueIsUnchecked()
+		{
+			DataTable table = new DataTable();
+			table.Columns.Add("Done", typeof(bool));
+			table.Rows.Add(true);
+			table.Rows.Add(DBNull.Value);
+			TouchList list = new TouchList();
+			list.RowStyles.Add(Style(new ItemStyleCheckBox { Name = "Box", MarginRight = 200, DisplayMember = "Done" }));
+			list.RowStyles.Add(Style(new ItemStyleCheckBox { Name = "Box", MarginRight = 200, DisplayMember = "Done" }));
+			Row.DefaultNormalRowStyle = 0;
+			Row.DefaultSelectedRowStyle = 1;
+			list.Bounds = new Rectangle(0, 0, 240, 197);
+			form.Controls.Add(list);
+			form.Show();
+			list.DataSource = table;
+			Pump(50);
+			Assert.Equal(new[] { true, false }, Enumerable.Range(0, 2).Select(i => ((RowItemCheckBox)list.Rows[i].Items["Box"]).Checked));
+		}
+
+		[Fact]
+		public void DisposedListNoLongerFollowsItsSource()
+		{
+			BindingList<string> values = new BindingList<string> { "a", "b" };
+			TouchList list = Bound(values, "*");
+			list.Dispose();
+			values.Add("c");
+			Assert.Equal(2, list.AllRowsCount);
+		}
+
+		[Fact]
+		public void OnlyAScrollBarColorOtherThanTheDefaultIsSerialized()
+		{
+			TouchList list = new TouchList();
+			PropertyDescriptor color = TypeDescriptor.GetProperties(list)["ScrollBarColor"];
+			Assert.False(color.ShouldSerializeValue(list));
+			list.ScrollBarColor = Color.Red;
+			Assert.True(color.ShouldSerializeValue(list));
+		}
+
+		[Fact]
+		public void TouchListLiteReportsALineWithoutNumbersAndShowsTheRest()
+		{
+			TouchListLite lite = new TouchListLite();
+			lite.Bounds = new Rectangle(0, 0, 240, 197);
+			form.Controls.Add(lite);
+			form.Show();
+			HashSet<Form> reports = new HashSet<Form>();
+			using (System.Windows.Forms.Timer closer = new System.Windows.Forms.Timer { Interval = 50 })
+			{
+				closer.Tick += delegate {
+					foreach (Form shown in Application.OpenForms.Cast<Form>().Where(f => f != form).ToList())
+					{
+						reports.Add(shown);
+						shown.Close();
+					}
+				};
+				closer.Start();
+				lite.Items = new[] { "0|A|a|1", "x|B|b|1", "0|C|c|", "1|D|d|0" };
+			}
+			Pump(50);
+			Assert.Equal(2, reports.Count);
+			Row row = ((TouchList)lite.Controls[0]).Rows[1];
+			Assert.Equal(new[] { "D", "d" }, row.Items.Values.OfType<RowItemText>().Select(t => t.Text));
+		}
 	}
 }
