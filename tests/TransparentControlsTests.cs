@@ -248,5 +248,32 @@ namespace DatabaseSearch.Tests
 				AssertHandsBackgroundToChild(tform);
 			}
 		}
+
+		[Fact]
+		public void FormWithItsOwnImageLeavesTheSharedDefaultBackgroundAlone()
+		{
+			Bitmap shared = new Bitmap(20, 20);
+			using (Graphics g = Graphics.FromImage(shared))
+				g.Clear(Color.Red);
+			TForm.StaticBackgroundImage = shared;
+			try
+			{
+				using (TForm own = new TForm())
+				using (TForm plain = new TForm())
+				{
+					own.ClientSize = plain.ClientSize = new Size(100, 100);
+					own.StretchBackground = plain.StretchBackground = false;
+					own.BackgroundImage = Blue();
+					// The form with its own image repaints, then a form without one paints.
+					Render(own);
+					Render(own);
+					Assert.Equal(Color.Red.ToArgb(), Render(plain).GetPixel(10, 10).ToArgb());
+				}
+			}
+			finally
+			{
+				TForm.StaticBackgroundImage = null;
+			}
+		}
 	}
 }

@@ -300,7 +300,7 @@ namespace EvreRex.TransparentControls
                 OnPropertyChanged(new PropertyChangedEventArgs("BackColor"));
             }
             // We have to use the default background of every TForm (only used internally)
-            else if (staticBackgroundImage != null)
+            else if (backgroundImage == null && staticBackgroundImage != null)
                     CreateDefaultOffscreen();
         }
 
