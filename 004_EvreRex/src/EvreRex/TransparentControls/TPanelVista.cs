@@ -33,6 +33,11 @@ namespace EvreRex.TransparentControls
         private bool mAlreadyInPaint;
         private bool myDisposed;
         /// <summary>
+        /// The parent the handler below is hooked to, so it can be unhooked when the parent changes.
+        /// </summary>
+        private INotifyPropertyChanged mAwareParent;
+        private PropertyChangedEventHandler mParentPropertyChanged;
+        /// <summary>
         /// Alpha applied to the whole rounded fill; values of 250 and above take the faster path
         /// that copies without blending.
         /// </summary>
@@ -48,6 +53,13 @@ namespace EvreRex.TransparentControls
             this.ParentChanged += ((object sender, System.EventArgs e)
             =>
             {
+                // The old parent lets go of this panel
+                if ((this.mAwareParent != null))
+                {
+                    this.mAwareParent.PropertyChanged -= this.mParentPropertyChanged;
+                    this.mAwareParent = null;
+                }
+
                 if ((this.Parent != null))
                 {
                     // Se  possibile controllare la proprit di Parent.Backcolor
@@ -55,7 +67,8 @@ namespace EvreRex.TransparentControls
 
                     if ((awareParent != null))
                     {
-                        awareParent.PropertyChanged += ((object psender, System.ComponentModel.PropertyChangedEventArgs qe)
+                        this.mAwareParent = awareParent;
+                        awareParent.PropertyChanged += this.mParentPropertyChanged = ((object psender, System.ComponentModel.PropertyChangedEventArgs qe)
                                     =>
                         {
                             // Rinfresca solo se non  in paint (cio pu avvenire solo durante la paint del controllo padre)
@@ -116,7 +129,17 @@ namespace EvreRex.TransparentControls
             }
             set
             {
+                if ((myBackground != null))
+                {
+                    myBackground.PropertyChanged -= new PropertyChangedEventHandler(this.cRectColor_PropertyChanged);
+                }
+
                 myBackground = value;
+                if ((myBackground != null))
+                {
+                    myBackground.PropertyChanged += new PropertyChangedEventHandler(this.cRectColor_PropertyChanged);
+                }
+
                 // Unlike the other setters this does not invalidate, so the new gradient appears
                 // only on the next repaint.
                 CleanDrawObjects();
@@ -257,9 +280,9 @@ namespace EvreRex.TransparentControls
 
         /// <summary>
         /// The myDisposed guard keeps cleanup to one run; a finalizer call, with disposing false,
-        /// only sets the flag.
+        /// only sets the flag and passes the call on to the base control.
         /// </summary>
-        private void Dispose(bool disposing)
+        protected override void Dispose(bool disposing)
         {
             if (!this.myDisposed)
             {
@@ -284,6 +307,7 @@ namespace EvreRex.TransparentControls
                 }
 
                 this.myDisposed = true;
+                base.Dispose(disposing);
             }
         }
 
@@ -398,19 +422,27 @@ namespace EvreRex.TransparentControls
                     this.DrawCorrectBackground(tmpGraphics, new Point(0, 0));
                     this.DrawStandardBorderAndFillRoundGradient(tmpGraphics, vRect, numberGradient, numberBorderColor);
                 }
+
+                // Blend the fill over the parent into the cache, so children copy what the panel shows
+                if ((this.mBorderOpacity < 250))
+                {
+                    Bitmap fillBitmap = this.mBitmap;
+                    this.mBitmap = new Bitmap(numberRect.Width, numberRect.Height);
+                    using (Graphics tmpGraphics = System.Drawing.Graphics.FromImage(this.mBitmap))
+                    {
+                        // Copy the parent background to the cache
+                        this.DrawCorrectBackground(tmpGraphics, new Point(0, 0));
+
+                        // Draw image using transparency
+                        ALDImageGraphics.BitBlt(tmpGraphics, fillBitmap, this.mBorderOpacity, 0, 0);
+                    }
+
+                    fillBitmap.Dispose();
+                }
             }
 
-            // Copy the parent background to the device
-            this.DrawCorrectBackground(e, new Point(0, 0));
-
-            // Draw image using transparency
-            if ((this.mBorderOpacity >= 250))
-            {
-                e.DrawImage(this.mBitmap, numberRect.X, numberRect.Y);
-                return;
-            }
-
-            ALDImageGraphics.BitBlt(e, this.mBitmap, this.mBorderOpacity, numberRect.X, numberRect.Y);
+            // Draw the cached image
+            e.DrawImage(this.mBitmap, numberRect.X, numberRect.Y);
         }
 
         // Disegno sul device corrente
