@@ -307,5 +307,16 @@ namespace DatabaseSearch.Tests
 			form.Dispose();
 			Assert.Null(onForm.OffscreenImage);
 		}
+
+		[Fact]
+		public void LabelDisposedThroughItsOwnTypeIsReleased()
+		{
+			TLabel label = new TLabel();
+			label.Bounds = new Rectangle(10, 10, 60, 20);
+			form.Controls.Add(label);
+			label.Dispose();
+			Assert.True(label.IsDisposed);
+			Assert.False(form.Controls.Contains(label));
+		}
 	}
 }

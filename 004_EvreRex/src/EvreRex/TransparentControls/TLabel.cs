@@ -38,6 +38,11 @@ namespace EvreRex.TransparentControls
         /// our own paint do not start a recursive Refresh.
         /// </summary>
         private bool _alreadyInPaintBackground;
+        /// <summary>
+        /// The parent the handler below is hooked to, so it can be unhooked when the parent changes.
+        /// </summary>
+        private System.ComponentModel.INotifyPropertyChanged _awareParent;
+        private System.ComponentModel.PropertyChangedEventHandler _parentPropertyChanged;
         private System.ComponentModel.IContainer components;
 
         public TLabel()
@@ -52,6 +57,13 @@ namespace EvreRex.TransparentControls
             this.ParentChanged += ((object sender, EventArgs e)
             =>
             {
+                // The old parent lets go of this label
+                if (_awareParent != null)
+                {
+                    _awareParent.PropertyChanged -= _parentPropertyChanged;
+                    _awareParent = null;
+                }
+
                 if ((this.Parent != null))
                 {
                     // If the parent supports property-changed events, hook to them
@@ -60,7 +72,8 @@ namespace EvreRex.TransparentControls
 
                     if ((awareParent != null))
                     {
-                        awareParent.PropertyChanged += ((object psender, System.ComponentModel.PropertyChangedEventArgs qe)
+                        _awareParent = awareParent;
+                        awareParent.PropertyChanged += _parentPropertyChanged = ((object psender, System.ComponentModel.PropertyChangedEventArgs qe)
                         =>
                         {
                             // Reading the parent's OffscreenImage during our paint can make the
@@ -255,7 +268,7 @@ namespace EvreRex.TransparentControls
         /// Releases the cached bitmaps; Dispose(bool) calls it when disposing is true, and it can
         /// be called more than once because each field is set to null.
         /// </summary>
-        public void Dispose()
+        private void MyDispose()
         {
             if (this.mBitmap != null)
             {
@@ -557,11 +570,10 @@ namespace EvreRex.TransparentControls
 
         protected override void Dispose(bool disposing)
         {
-            // Calls the public parameterless Dispose, which releases only the bitmaps and does not
-            // recurse into this method.
+            // MyDispose releases only the bitmaps and does not recurse into this method.
             if (disposing)
             {
-                this.Dispose();
+                this.MyDispose();
             }
 
             if (disposing && (this.components != null))
