@@ -205,6 +205,17 @@ namespace EvreRex.TransparentControls
             base.OnResize(e);
         }
 
+        protected override void Dispose(bool disposing)
+        {
+            // The background image is the caller's, so only the cached image is released.
+            if (disposing)
+            {
+                this.CleanDrawObjects();
+            }
+
+            base.Dispose(disposing);
+        }
+
         private void CleanDrawObjects()
         {
             if ((this._offscreenImage != null))
