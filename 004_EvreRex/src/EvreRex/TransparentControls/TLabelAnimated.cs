@@ -19,6 +19,8 @@ namespace EvreRex.TransparentControls
         private Graphics g_offscreen;
         private Bitmap b_offscreen;
         private bool mustRecalcImages;
+        /// <summary> The parent the control is hooked to, so it can be unhooked when the parent changes. </summary>
+        private INotifyPropertyChanged notifyingParent;
         private System.ComponentModel.IContainer components = null;
 
         /// <summary> Initializes a new instance of this control. </summary>
@@ -66,13 +68,21 @@ namespace EvreRex.TransparentControls
             // changes in the background it copies.
             this.ParentChanged += delegate(object sender, EventArgs e)
             {
+                // The old parent lets go of this control
+                if (this.notifyingParent != null)
+                {
+                    this.notifyingParent.PropertyChanged -= new PropertyChangedEventHandler(OnParent_PropertyChanged);
+                    this.notifyingParent = null;
+                }
+
                 if (this.Parent != null)
                 {
                     INotifyPropertyChanged iNotifyPropertyChange = this.Parent as INotifyPropertyChanged;
                     if (iNotifyPropertyChange != null)
                     {
-                        // A handler is added each time the control gets a parent. Moving between
-                        // parents that notify adds one subscription per move.
+                        // The handler is taken off the previous parent above, so only the current
+                        // parent holds one subscription.
+                        this.notifyingParent = iNotifyPropertyChange;
                         iNotifyPropertyChange.PropertyChanged += new PropertyChangedEventHandler(OnParent_PropertyChanged);
                     }
                 }
@@ -129,9 +139,14 @@ namespace EvreRex.TransparentControls
                     this.animator = value;
 
                     // if the user sets up a custom animation, then the Mode is set to Custom
-                    if (this.animator is AnimatorRightToLeft || this.animator is AnimatorLeftToRight)
+                    // The field, not Mode, follows a built-in animator, so the instance is kept.
+                    if (this.animator is AnimatorBackAndForth)
                     {
-                        // nothing
+                        this.animatorMode = Mode.BackAndForth;
+                    }
+                    else if (this.animator is AnimatorRightToLeft || this.animator is AnimatorLeftToRight)
+                    {
+                        this.animatorMode = this.animator is AnimatorRightToLeft ? Mode.RightToLeft : Mode.LeftToRight;
                     }
                     else
                     {
@@ -454,7 +469,7 @@ namespace EvreRex.TransparentControls
         }
 
         /// <summary> Clean-up work. </summary>
-        public void Dispose()
+        private void MyDispose()
         {
             if (this.backgroundImage != null)
             {
@@ -759,7 +774,7 @@ namespace EvreRex.TransparentControls
             {
                 // The control's own resources are released before the components and the base
                 // class.
-                this.Dispose();
+                this.MyDispose();
             }
 
             if (disposing && (this.components != null))
