@@ -266,7 +266,10 @@ namespace EvreRex.TransparentControls
 
                             // A load failure is reported in a message box and the previous image
                             // is kept, with no exception reaching the caller.
+                            NativeImage oldImage = this.imageUnchecked;
                             this.imageUnchecked = NativeImage.FromFile(imageName);
+                            if (oldImage != null)
+                                oldImage.Dispose();
                         }
                         catch (Exception)
                         {
@@ -319,7 +322,10 @@ namespace EvreRex.TransparentControls
                                 return;
                             }
 
+                            NativeImage oldImage = this.imageUncheckedFocused;
                             this.imageUncheckedFocused = NativeImage.FromFile(imageName);
+                            if (oldImage != null)
+                                oldImage.Dispose();
                         }
                         catch (Exception)
                         {
@@ -372,7 +378,10 @@ namespace EvreRex.TransparentControls
                                 return;
                             }
 
+                            NativeImage oldImage = this.imageChecked;
                             this.imageChecked = NativeImage.FromFile(imageName);
+                            if (oldImage != null)
+                                oldImage.Dispose();
                         }
                         catch (Exception)
                         {
@@ -425,7 +434,10 @@ namespace EvreRex.TransparentControls
                                 return;
                             }
 
+                            NativeImage oldImage = this.imageCheckedFocused;
                             this.imageCheckedFocused = NativeImage.FromFile(imageName);
+                            if (oldImage != null)
+                                oldImage.Dispose();
                         }
                         catch (Exception)
                         {
@@ -475,7 +487,10 @@ namespace EvreRex.TransparentControls
                         // GetCallingAssembly is the assembly that set this property, so in
                         // designer-generated code it is usually the form's assembly.
                         Assembly assembly = Assembly.GetCallingAssembly();
+                        NativeImage oldImage = this.imageUnchecked;
                         this.imageUnchecked = NativeImage.FromResource(assembly, imageResxUnchecked);
+                        if (oldImage != null)
+                            oldImage.Dispose();
                     }
                     catch (Exception)
                     {
@@ -497,7 +512,7 @@ namespace EvreRex.TransparentControls
         public void LoadImageResxUncheckedFromAssembly(Assembly anAssembly, string aResourceName)
         {
             string fileExtension = Strings.strBmpFileExt;
-            LoadImageSource(imageUnchecked, anAssembly, aResourceName, fileExtension);
+            LoadImageSource(ref imageUnchecked, anAssembly, aResourceName, fileExtension);
         }
         
         /// <summary>
@@ -529,7 +544,10 @@ namespace EvreRex.TransparentControls
                         }
 
                         Assembly assembly = Assembly.GetCallingAssembly();
+                        NativeImage oldImage = this.imageUncheckedFocused;
                         this.imageUncheckedFocused = NativeImage.FromResource(assembly, imageResxUncheckedFocused);
+                        if (oldImage != null)
+                            oldImage.Dispose();
                     }
                     catch (Exception)
                     {
@@ -547,7 +565,7 @@ namespace EvreRex.TransparentControls
         public void LoadImageResxUncheckedFocusedFromAssembly(Assembly anAssembly, string aResourceName)
         {
             string fileExtension = Strings.strBmpFileExt;
-            LoadImageSource(imageUncheckedFocused, anAssembly, aResourceName, fileExtension);
+            LoadImageSource(ref imageUncheckedFocused, anAssembly, aResourceName, fileExtension);
         }
 
         /// <summary>
@@ -579,7 +597,10 @@ namespace EvreRex.TransparentControls
                         }
 
                         Assembly assembly = Assembly.GetCallingAssembly();
+                        NativeImage oldImage = this.imageChecked;
                         this.imageChecked = NativeImage.FromResource(assembly, imageResxChecked);
+                        if (oldImage != null)
+                            oldImage.Dispose();
                     }
                     catch (Exception)
                     {
@@ -597,7 +618,7 @@ namespace EvreRex.TransparentControls
         public void LoadImageResxCheckedFromAssembly(Assembly anAssembly, string aResourceName)
         {
             string fileExtension = Strings.strBmpFileExt;
-            LoadImageSource(imageChecked, anAssembly, aResourceName, fileExtension);
+            LoadImageSource(ref imageChecked, anAssembly, aResourceName, fileExtension);
         }
 
         /// <summary>
@@ -629,7 +650,10 @@ namespace EvreRex.TransparentControls
                         }
 
                         Assembly assembly = Assembly.GetCallingAssembly();
+                        NativeImage oldImage = this.imageCheckedFocused;
                         this.imageCheckedFocused = NativeImage.FromResource(assembly, imageResxCheckedFocused);
+                        if (oldImage != null)
+                            oldImage.Dispose();
                     }
                     catch (Exception)
                     {
@@ -647,7 +671,7 @@ namespace EvreRex.TransparentControls
         public void LoadImageResxCheckedFocusedFromAssembly(Assembly anAssembly, string aResourceName)
         {
             string fileExtension = Strings.strBmpFileExt;
-            LoadImageSource(imageCheckedFocused, anAssembly, aResourceName, fileExtension);
+            LoadImageSource(ref imageCheckedFocused, anAssembly, aResourceName, fileExtension);
         }
 
         /// <summary>

@@ -254,7 +254,10 @@ namespace EvreRex.TransparentControls
 							// Any exception from the extension check or the load is caught below
 							// and shown as a warning, so a bad file never throws out of the
 							// setter.
+							bs oldImage = this.imageUncheckedRestored;
 							this.imageUncheckedRestored = bs.uo(strFullPath);
+							if (oldImage != null)
+								oldImage.Dispose();
 						}
 						catch (Exception)
 						{
@@ -306,7 +309,10 @@ namespace EvreRex.TransparentControls
 								return;
 							}
 						
+							bs oldImage = this.imageUncheckedFocusedRestored;
 							this.imageUncheckedFocusedRestored = bs.uo(strFullPath);
+							if (oldImage != null)
+								oldImage.Dispose();
 						}
 						catch (Exception)
 						{
@@ -360,7 +366,10 @@ namespace EvreRex.TransparentControls
 								return;
 							}
 						
+							bs oldImage = this.imageCheckedRestored;
 							this.imageCheckedRestored = bs.uo(strFullPath);
+							if (oldImage != null)
+								oldImage.Dispose();
 						}
 						catch (Exception)
 						{
@@ -412,7 +421,10 @@ namespace EvreRex.TransparentControls
 								return;
 							}
 						
+							bs oldImage = this.imageCheckedFocusedRestored;
 							this.imageCheckedFocusedRestored = bs.uo(strFullPath);
+							if (oldImage != null)
+								oldImage.Dispose();
 						}
 						catch (Exception)
 						{
@@ -461,7 +473,10 @@ namespace EvreRex.TransparentControls
 							// GetCallingAssembly is the assembly of the code that assigned this
 							// property. The resource must be embedded there.
 							Assembly aAssembly = Assembly.GetCallingAssembly();
+							bs oldImage = this.imageUncheckedRestored;
 							this.imageUncheckedRestored = bs.up(aAssembly, this.imageResxUnchecked);
+							if (oldImage != null)
+								oldImage.Dispose();
 						}
 					}
 					catch (Exception)
@@ -485,7 +500,7 @@ namespace EvreRex.TransparentControls
 		{
 			string propName = ao.ox(252851734);
 			
-			TButtonBase.agl(this.imageUncheckedRestored, anAssembly, aResourceName, propName);
+			TButtonBase.agl(ref this.imageUncheckedRestored, anAssembly, aResourceName, propName);
 		}
 
 		
@@ -516,7 +531,10 @@ namespace EvreRex.TransparentControls
 						else
 						{
 							Assembly aAssembly = Assembly.GetCallingAssembly();
+							bs oldImage = this.imageUncheckedFocusedRestored;
 							this.imageUncheckedFocusedRestored = bs.up(aAssembly, this.imageResxUncheckedFocused);
+							if (oldImage != null)
+								oldImage.Dispose();
 						}
 					}
 					catch (Exception)
@@ -536,7 +554,7 @@ namespace EvreRex.TransparentControls
 		{
 			string propName = ao.ox(252851693);
 			
-			TButtonBase.agl(this.imageUncheckedFocusedRestored, anAssembly, aResourceName, propName);
+			TButtonBase.agl(ref this.imageUncheckedFocusedRestored, anAssembly, aResourceName, propName);
 		}
 		
 		
@@ -569,7 +587,10 @@ namespace EvreRex.TransparentControls
 						else
 						{
 							Assembly aAssembly = Assembly.GetCallingAssembly();
+							bs oldImage = this.imageCheckedRestored;
 							this.imageCheckedRestored = bs.up(aAssembly, this.imageResxChecked);
+							if (oldImage != null)
+								oldImage.Dispose();
 						}
 					}
 					catch (Exception)
@@ -589,7 +610,7 @@ namespace EvreRex.TransparentControls
 		{
 			string propName = ao.ox(252851405);
 			
-			TButtonBase.agl(this.imageCheckedRestored, anAssembly, aResourceName, propName);
+			TButtonBase.agl(ref this.imageCheckedRestored, anAssembly, aResourceName, propName);
 		}
 		 
 		
@@ -622,7 +643,10 @@ namespace EvreRex.TransparentControls
 						else
 						{
 							Assembly aAssembly = Assembly.GetCallingAssembly();
+							bs oldImage = this.imageCheckedFocusedRestored;
 							this.imageCheckedFocusedRestored = bs.up(aAssembly, this.imageResxCheckedFocused);
+							if (oldImage != null)
+								oldImage.Dispose();
 						}
 					}
 					catch (Exception)
@@ -642,7 +666,7 @@ namespace EvreRex.TransparentControls
 		{
 			string propName = ao.ox(252851110);
 			
-			TButtonBase.agl(this.imageCheckedFocusedRestored, anAssembly, aResourceName, propName);
+			TButtonBase.agl(ref this.imageCheckedFocusedRestored, anAssembly, aResourceName, propName);
 		}
 		
 		
