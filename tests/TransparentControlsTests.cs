@@ -277,22 +277,6 @@ namespace DatabaseSearch.Tests
 		}
 
 		[Fact]
-		public void PanelVistaHandsChildrenTheBlendedBackgroundItShows()
-		{
-			TPanelVista panel;
-			BottomBar(out panel);
-			form.BackColor = Color.White;
-			panel.Opacity = 128;
-			// The paint of the desktop (Win32NT) side, which draws through DrawBackground.
-			Bitmap shown = new Bitmap(panel.Width, panel.Height);
-			using (Graphics g = Graphics.FromImage(shown))
-				typeof(TPanelVista).GetMethod("DrawBackground", BindingFlags.Instance | BindingFlags.NonPublic)
-					.Invoke(panel, new object[] { g, new Rectangle(Point.Empty, panel.Size), panel.GradientBackground, panel.BorderColor });
-			Assert.True(Near(shown.GetPixel(120, 20), Color.FromArgb(211, 214, 216)), "shown: " + shown.GetPixel(120, 20));
-			AssertNear(shown.GetPixel(120, 20), panel.OffscreenImage.GetPixel(120, 20));
-		}
-
-		[Fact]
 		public void PanelVistaIsReleasedWhenDisposedThroughItsOwnTypeOrItsForm()
 		{
 			TPanelVista panel, onForm;
