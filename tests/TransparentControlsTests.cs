@@ -302,5 +302,22 @@ namespace DatabaseSearch.Tests
 			Assert.True(label.IsDisposed);
 			Assert.False(form.Controls.Contains(label));
 		}
+
+		[Fact]
+		public void VistaButtonShowsAnIconLoadedAfterItHasPainted()
+		{
+			TPanelVista panel;
+			TVistaButton button = BottomBar(out panel);
+			button.Text = "";
+			Bitmap a = Render(button);
+			button.LoadImageResxIconFromAssembly(typeof(Form).Assembly, "16_computer.png");
+			Bitmap b = Render(button);
+			int changed = 0;
+			for (int x = 2; x < 18; x++)
+				for (int y = 2; y < 18; y++)
+					if (a.GetPixel(x, y) != b.GetPixel(x, y))
+						changed++;
+			Assert.True(changed > 30, "icon pixels: " + changed);
+		}
 	}
 }

@@ -648,6 +648,8 @@ namespace EvreRex.TransparentControls
 		{
 			string tFunctionName = "LoadImageResxIconFromAssembly";
 			TButtonBase.CreateIcon(ref iconIcon, anAssembly, aResourceName, tFunctionName);		
+			Re_Paint();
+			Invalidate();
 		}
 
 		/// <summary>
