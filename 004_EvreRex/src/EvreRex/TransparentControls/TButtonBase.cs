@@ -67,6 +67,9 @@ namespace EvreRex.TransparentControls
 		private System.ComponentModel.IContainer components;
 
 		private System.Windows.Forms.PaintEventHandler paintedHandler;
+		// The parent whose PropertyChanged this button listens to, and the handler added there.
+		private INotifyPropertyChanged notifyingParent;
+		private PropertyChangedEventHandler parentPropertyChanged;
 
 		//Use double-buffering instead of normal paint.
 		private Graphics gdiBmpGraphic = null;
@@ -99,16 +102,21 @@ namespace EvreRex.TransparentControls
 			TextFormat.LineAlignment = StringAlignment.Center;
 
 			// Hooks the new parent's PropertyChanged so that any change on the parent rebuilds and
-			// repaints this button's cached bitmap. The handler is added each time the parent
-			// changes and is never removed.
+			// repaints this button's cached bitmap. The handler moves from the old parent to the
+			// new one each time the parent changes.
 			this.ParentChanged += new EventHandler(delegate(object sender, EventArgs e)
 			{
+				if (notifyingParent != null)
+				{
+					notifyingParent.PropertyChanged -= parentPropertyChanged;
+				}
+				notifyingParent = this.Parent as INotifyPropertyChanged;
 				if (this.Parent != null)
 				{
 					INotifyPropertyChanged parent = this.Parent as INotifyPropertyChanged;
 					if (parent != null)
 					{
-						parent.PropertyChanged += new PropertyChangedEventHandler(delegate(object s, PropertyChangedEventArgs ev)
+						parent.PropertyChanged += parentPropertyChanged = new PropertyChangedEventHandler(delegate(object s, PropertyChangedEventArgs ev)
 						{
 							if (onPaintEntered)
 							{
@@ -775,12 +783,12 @@ namespace EvreRex.TransparentControls
 					// to come before the icon and text layers.
 					IntPtr hdc = gr.GetHdc();
 					int res = DrawPNG(pPng, hdc, ALocation.X, ALocation.Y);
+					gr.ReleaseHdc(hdc);
+					Marshal.FreeBSTR(pPng);
 					if (res != 0)
 					{
 						MessageBox.Show("Error loading accelorator .png file: " + res.ToString(), "Error", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
 					}
-					gr.ReleaseHdc(hdc);
-					Marshal.FreeBSTR(pPng);
 				}
 				else
 				{
@@ -832,6 +840,7 @@ namespace EvreRex.TransparentControls
 					Color firstPixel = GetFirstPixelColor(aImgX);
 					IA.SetColorKey(firstPixel, firstPixel);
 					gr.DrawImage(aImgX, r1, r2.X, r2.Y, r2.Width, r2.Height, GraphicsUnit.Pixel, IA);
+					IA.Dispose();
 				}
 				//End of if
 			}//End of iF
@@ -1183,7 +1192,7 @@ namespace EvreRex.TransparentControls
             aText = aText.Replace("\r", " ");
             aText = aText.Replace("\n", " ");
             aText = aText.Replace("╖", "Y");
-            aText = aText.Replace("/t", " ");
+            aText = aText.Replace("\t", " ");
             aText = aText.Replace("─", "y");
             aText = aText.Replace("╯", "í");
 
@@ -1213,8 +1222,12 @@ namespace EvreRex.TransparentControls
                             sLine = sLine + " " + word;
                         }
                     }
-                    else if (sLine == string.Empty)
+                    else if (sLine == string.Empty || g.MeasureString(word, f).Width > maxWidth)
                     {   //word is too long, must split it
+                        if (sLine != string.Empty)
+                        {
+                            Lines.Add(sLine);
+                        }
                         longString = word;
                         do
                         {
