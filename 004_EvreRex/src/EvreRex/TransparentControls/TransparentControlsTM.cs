@@ -520,16 +520,15 @@ namespace EvreRex.TransparentControls
 			{ 
 				mImageFileIcon = value; 
 				
-				// Clearing the name disposes the current icon and returns, but only when an icon
-				// exists.
+				// Clearing the name disposes the current icon, if there is one, and returns.
 				if((null==value)||(value.Length==0))
 				{
 					if(GetIconIcon()!=null)
 					{
 						GetIconIcon().Dispose();
 						SetIconIcon(null);
-						return;
 					}
+					return;
 				}
 				
 				// The file name is resolved beside this library's assembly. For example, a code
@@ -596,8 +595,8 @@ namespace EvreRex.TransparentControls
 					{
 						GetIconIcon().Dispose();
 						SetIconIcon(null);
-						return;
 					}
+					return;
 				}
 				
 
