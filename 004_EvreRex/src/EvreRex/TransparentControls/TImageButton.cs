@@ -555,9 +555,7 @@ namespace EvreRex.TransparentControls
                 // The name is stored before any check, so a failed load still leaves it set and
                 // serialized.
                 _ImageResxNormal = value;
-                // An empty name frees the picture and repaints. If there was no picture, execution
-                // goes on to the load step, which does nothing for an empty name but can still
-                // show a warning.
+                // An empty name frees the picture, if there is one, repaints and returns.
                 if ((value == null) || (value.Length == 0))
                 {
                     if (_ImageNormal != null)
@@ -566,8 +564,8 @@ namespace EvreRex.TransparentControls
                         _ImageNormal = null;
                         InitImageBounds();
                         this.Invalidate();
-                        return;
                     }
+                    return;
                 }
                 if (!IsDesignMode && (value != null))
                 {
@@ -583,6 +581,11 @@ namespace EvreRex.TransparentControls
                             // form's generated designer code, so the resource must be embedded in
                             // that assembly and not in this library.
                             Assembly CallingAssembly = System.Reflection.Assembly.GetCallingAssembly();
+                            if (_ImageNormal != null)
+                            {
+                                _ImageNormal.Dispose();
+                                _ImageNormal = null;
+                            }
                             _ImageNormal = CF.Bitmap.ExtractFromAssembly(CallingAssembly, _ImageResxNormal);
                         }
                     }
@@ -610,9 +613,9 @@ namespace EvreRex.TransparentControls
         public void LoadImageResxNormalFromAssembly(System.Reflection.Assembly anAssembly, string aResourceName)
         {
             const string ImageTypeText = "Normal";
-            // The field is passed by value, so whatever LoadImageFromAssembly loads does not reach
-            // _ImageNormal through this argument.
-            LoadImageFromAssembly(_ImageNormal, anAssembly, aResourceName, ImageTypeText);
+            // The field is passed by reference, so what LoadImageFromAssembly loads is stored in
+            // _ImageNormal.
+            LoadImageFromAssembly(ref _ImageNormal, anAssembly, aResourceName, ImageTypeText);
         }
 
 
@@ -634,8 +637,8 @@ namespace EvreRex.TransparentControls
 					{
 						_ImagePressed.Dispose();
                         _ImagePressed = null;
-                        return;
                     }
+					return;
 				}
 				if (!IsDesignMode && (value != null))
 				{
@@ -648,6 +651,11 @@ namespace EvreRex.TransparentControls
 						else
 						{
 							Assembly CallingAssembly = System.Reflection.Assembly.GetCallingAssembly();
+							if (_ImagePressed != null)
+							{
+								_ImagePressed.Dispose();
+								_ImagePressed = null;
+							}
 							_ImagePressed = CF.Bitmap.ExtractFromAssembly(CallingAssembly, _ImageResxPressed);
 						}
                     }
@@ -665,7 +673,7 @@ namespace EvreRex.TransparentControls
         public void LoadImageResxPressedFromAssembly(System.Reflection.Assembly anAssembly, string aResourceName)
         {
             const string ImageTypeText = "Pressed";
-            LoadImageFromAssembly(_ImagePressed, anAssembly, aResourceName, ImageTypeText);
+            LoadImageFromAssembly(ref _ImagePressed, anAssembly, aResourceName, ImageTypeText);
         }
 
         /// <summary>
@@ -694,8 +702,8 @@ namespace EvreRex.TransparentControls
 					{
 						_ImageDisabled.Dispose();
                         _ImageDisabled = null;
-                        return;
                     }
+					return;
 				}
 				if (!IsDesignMode && (value != null))
 				{
@@ -708,6 +716,11 @@ namespace EvreRex.TransparentControls
 						else
 						{
 							Assembly CallingAssembly = System.Reflection.Assembly.GetCallingAssembly();
+							if (_ImageDisabled != null)
+							{
+								_ImageDisabled.Dispose();
+								_ImageDisabled = null;
+							}
 							_ImageDisabled = CF.Bitmap.ExtractFromAssembly(CallingAssembly, _ImageResxDisabled);
 						}
                     }
@@ -734,7 +747,7 @@ namespace EvreRex.TransparentControls
         public void LoadImageResxDisabledFromAssembly(System.Reflection.Assembly anAssembly, string aResourceName)
         {
             const string ImageTypeText = "Disabled";
-            LoadImageFromAssembly(_ImageDisabled, anAssembly, aResourceName, ImageTypeText);
+            LoadImageFromAssembly(ref _ImageDisabled, anAssembly, aResourceName, ImageTypeText);
         }
 
         /// <summary>
@@ -753,8 +766,8 @@ namespace EvreRex.TransparentControls
 					{
 						_ImageFocused.Dispose();
                         _ImageFocused = null;
-                        return;
                     }
+					return;
 				}
 				if (!IsDesignMode && (value != null))
 				{
@@ -767,6 +780,11 @@ namespace EvreRex.TransparentControls
 						else
 						{
 							Assembly CallingAssembly = System.Reflection.Assembly.GetCallingAssembly();
+							if (_ImageFocused != null)
+							{
+								_ImageFocused.Dispose();
+								_ImageFocused = null;
+							}
 							_ImageFocused = CF.Bitmap.ExtractFromAssembly(CallingAssembly, _ImageResxFocused);
 						}
                     }
@@ -785,7 +803,7 @@ namespace EvreRex.TransparentControls
         public void LoadImageResxFocusedFromAssembly(System.Reflection.Assembly anAssembly, string aResourceName)
         {
             const string ImageTypeText = "Focused";
-            LoadImageFromAssembly(_ImageFocused, anAssembly, aResourceName, ImageTypeText);
+            LoadImageFromAssembly(ref _ImageFocused, anAssembly, aResourceName, ImageTypeText);
         }
 
 
@@ -815,8 +833,8 @@ namespace EvreRex.TransparentControls
 					{
 						_ImageIcon.Dispose();
                         _ImageIcon = null;
-                        return;
                     }
+					return;
 				}
 				if (!IsDesignMode && (value != null))
 				{
@@ -829,6 +847,11 @@ namespace EvreRex.TransparentControls
 						else
 						{
 							Assembly CallingAssembly = System.Reflection.Assembly.GetCallingAssembly();
+							if (_ImageIcon != null)
+							{
+								_ImageIcon.Dispose();
+								_ImageIcon = null;
+							}
 							_ImageIcon = CF.Bitmap.ExtractFromAssembly(CallingAssembly, _ImageResxIcon);
 						}
                     }
@@ -855,7 +878,7 @@ namespace EvreRex.TransparentControls
         public void LoadImageResxIconFromAssembly(System.Reflection.Assembly anAssembly, string aResourceName)
         {
             const string ImageTypeText = "Icon";
-            LoadImageFromAssembly(_ImageIcon, anAssembly, aResourceName, ImageTypeText);
+            LoadImageFromAssembly(ref _ImageIcon, anAssembly, aResourceName, ImageTypeText);
         }
 
 
@@ -1483,9 +1506,8 @@ namespace EvreRex.TransparentControls
                 // rectangle puts the icon 80 pixels in from the location.
                 int x = aLocation.X + (int)(_iconPosition.X * _imageRect.Width);
                 int y = aLocation.Y + (int)(_iconPosition.Y * _imageRect.Height);
-                // The third and fourth rectangle values include x and y. They are passed here as
-                // width and height, so they are offsets from zero and not the icon's own size.
-                Rectangle rIconBounds = new Rectangle(x, y, (int)(sImageIcon.GetBitmap().Width * _imageRect.Width) + x, (int)(sImageIcon.GetBitmap().Height * _imageRect.Height) + y);
+                // The third and fourth rectangle values are the icon's own scaled width and height.
+                Rectangle rIconBounds = new Rectangle(x, y, (int)(sImageIcon.GetBitmap().Width * _imageRect.Width), (int)(sImageIcon.GetBitmap().Height * _imageRect.Height));
                 sImageIcon.Draw(gr, rIconBounds);
             }
         }
