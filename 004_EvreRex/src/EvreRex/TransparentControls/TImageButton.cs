@@ -1506,8 +1506,9 @@ namespace EvreRex.TransparentControls
                 // rectangle puts the icon 80 pixels in from the location.
                 int x = aLocation.X + (int)(_iconPosition.X * _imageRect.Width);
                 int y = aLocation.Y + (int)(_iconPosition.Y * _imageRect.Height);
-                // The third and fourth rectangle values are the icon's own scaled width and height.
-                Rectangle rIconBounds = new Rectangle(x, y, (int)(sImageIcon.GetBitmap().Width * _imageRect.Width), (int)(sImageIcon.GetBitmap().Height * _imageRect.Height));
+                // The third and fourth rectangle values are the icon's right and bottom edges, the
+                // form in which TButtonBase.DrawIconCF also hands an icon's bounds to Draw.
+                Rectangle rIconBounds = new Rectangle(x, y, (int)(sImageIcon.GetBitmap().Width * _imageRect.Width) + x, (int)(sImageIcon.GetBitmap().Height * _imageRect.Height) + y);
                 sImageIcon.Draw(gr, rIconBounds);
             }
         }
