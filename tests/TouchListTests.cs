@@ -463,16 +463,6 @@ namespace DatabaseSearch.Tests
 			}
 		}
 
-		[Fact]
-		public void TextStyleSerializesAnotherFontFamily()
-		{
-			MethodInfo shouldSerializeFont = typeof(ItemStyleText).GetMethod("ShouldSerializeFont", BindingFlags.Instance | BindingFlags.NonPublic);
-			ItemStyleText text = new ItemStyleText();
-			Assert.False((bool)shouldSerializeFont.Invoke(text, null));
-			text.Font = new Font("DejaVu Serif", 8F, FontStyle.Regular);
-			Assert.True((bool)shouldSerializeFont.Invoke(text, null));
-		}
-
 		// Rows, the bound list and the designer's serialization.
 
 		[Fact]
@@ -571,6 +561,16 @@ namespace DatabaseSearch.Tests
 			Assert.False(color.ShouldSerializeValue(list));
 			list.ScrollBarColor = Color.Red;
 			Assert.True(color.ShouldSerializeValue(list));
+		}
+
+		[Fact]
+		public void TextStyleSerializesAnotherFontFamily()
+		{
+			ItemStyleText text = new ItemStyleText();
+			PropertyDescriptor font = TypeDescriptor.GetProperties(text)["Font"];
+			Assert.False(font.ShouldSerializeValue(text));
+			text.Font = new Font("DejaVu Serif", 8F, FontStyle.Regular);
+			Assert.True(font.ShouldSerializeValue(text));
 		}
 
 		[Fact]
