@@ -168,6 +168,8 @@ namespace DatabaseSearch.Tests
 			TVistaButton plain = BottomBar(out panel);
 			TVistaButton withIcon = BottomBar(out panel);
 			withIcon.Text = plain.Text = "";
+			// The face has been painted once before the icon loads.
+			Render(withIcon);
 			// An icon that Mono's System.Windows.Forms carries as a resource.
 			withIcon.LoadImageResxIconFromAssembly(typeof(Form).Assembly, "16_computer.png");
 			Bitmap a = Render(plain), b = Render(withIcon);
@@ -301,23 +303,6 @@ namespace DatabaseSearch.Tests
 			label.Dispose();
 			Assert.True(label.IsDisposed);
 			Assert.False(form.Controls.Contains(label));
-		}
-
-		[Fact]
-		public void VistaButtonShowsAnIconLoadedAfterItHasPainted()
-		{
-			TPanelVista panel;
-			TVistaButton button = BottomBar(out panel);
-			button.Text = "";
-			Bitmap a = Render(button);
-			button.LoadImageResxIconFromAssembly(typeof(Form).Assembly, "16_computer.png");
-			Bitmap b = Render(button);
-			int changed = 0;
-			for (int x = 2; x < 18; x++)
-				for (int y = 2; y < 18; y++)
-					if (a.GetPixel(x, y) != b.GetPixel(x, y))
-						changed++;
-			Assert.True(changed > 30, "icon pixels: " + changed);
 		}
 	}
 }
