@@ -225,8 +225,8 @@ namespace EvreRex.TransparentControls
 					{
 						this.imageUncheckedRestored.Dispose();
 						this.imageUncheckedRestored = null;
-						return;
 					} 
+					return;
 				}
 				if ((this.imageFileUnchecked != null) && (IsDesignMode == false))
 				{
@@ -286,8 +286,8 @@ namespace EvreRex.TransparentControls
 					{
 						this.imageUncheckedFocusedRestored.Dispose();
 						this.imageUncheckedFocusedRestored = null;
-						return;
 					} 
+					return;
 				}
 				if ((this.imageFileUncheckedFocused != null) && (IsDesignMode == false))
 				{
@@ -343,8 +343,8 @@ namespace EvreRex.TransparentControls
 					{
 						this.imageCheckedRestored.Dispose();
 						this.imageCheckedRestored = null;
-						return;
 					} 
+					return;
 				}
 				if ((this.imageFileChecked != null) && (IsDesignMode == false))
 				{
@@ -398,8 +398,8 @@ namespace EvreRex.TransparentControls
 					{
 						this.imageCheckedFocusedRestored.Dispose();
 						this.imageCheckedFocusedRestored = null;
-						return;
 					} 
+					return;
 				}
 				if ((this.imageFileCheckedFocused != null) && (IsDesignMode == false))
 				{
@@ -454,8 +454,8 @@ namespace EvreRex.TransparentControls
 					{
 						this.imageUncheckedRestored.Dispose();
 						this.imageUncheckedRestored = null;
-						return;
 					} 
+					return;
 				}
 				// The resource is looked up only at run time. In the designer just the name is
 				// stored.
@@ -516,8 +516,8 @@ namespace EvreRex.TransparentControls
 					{
 						this.imageUncheckedFocusedRestored.Dispose();
 						this.imageUncheckedFocusedRestored = null;
-						return;
 					} 
+					return;
 				}
 				if ((IsDesignMode == false) && (value != null))
 				{
@@ -572,8 +572,8 @@ namespace EvreRex.TransparentControls
 					{
 						this.imageCheckedRestored.Dispose();
 						this.imageCheckedRestored = null;
-						return;
 					} 
+					return;
 				}
 				if ((IsDesignMode == false) && (value != null))
 				{
@@ -628,8 +628,8 @@ namespace EvreRex.TransparentControls
 					{
 						this.imageCheckedFocusedRestored.Dispose();
 						this.imageCheckedFocusedRestored = null;
-						return;
 					} 
+					return;
 				}
 				if ((IsDesignMode == false) && (value != null))
 				{
