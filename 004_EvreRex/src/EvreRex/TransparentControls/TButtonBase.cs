@@ -113,7 +113,7 @@ namespace EvreRex.TransparentControls
 				notifyingParent = this.Parent as INotifyPropertyChanged;
 				if (this.Parent != null)
 				{
-					INotifyPropertyChanged parent = this.Parent as INotifyPropertyChanged;
+					INotifyPropertyChanged parent = notifyingParent;
 					if (parent != null)
 					{
 						parent.PropertyChanged += parentPropertyChanged = new PropertyChangedEventHandler(delegate(object s, PropertyChangedEventArgs ev)
