@@ -410,10 +410,11 @@ namespace EvreRex.TransparentControls
 			get { return mGradientBackground; }
 			set 
 			{ 
+				if(mGradientBackground!=null)
+					mGradientBackground.PropertyChanged-=new System.ComponentModel.PropertyChangedEventHandler(OnColor_PropertyChanged);
 				mGradientBackground = value;
-				// Only the InkColor instances created in LoadDefaultColors are wired to
-				// OnColor_PropertyChanged. Later edits inside an object assigned here do not
-				// trigger a repaint on their own.
+				if(mGradientBackground!=null)
+					mGradientBackground.PropertyChanged+=new System.ComponentModel.PropertyChangedEventHandler(OnColor_PropertyChanged);
 				if(imgIdle!=null)
 				{
 					imgIdle.Dispose();
@@ -435,7 +436,11 @@ namespace EvreRex.TransparentControls
 			get { return mGradientBackgroundPressed; }
 			set 
 			{ 
+				if(mGradientBackgroundPressed!=null)
+					mGradientBackgroundPressed.PropertyChanged-=new System.ComponentModel.PropertyChangedEventHandler(OnColor_PropertyChanged);
 				mGradientBackgroundPressed = value; 
+				if(mGradientBackgroundPressed!=null)
+					mGradientBackgroundPressed.PropertyChanged+=new System.ComponentModel.PropertyChangedEventHandler(OnColor_PropertyChanged);
 				if(imgDown!=null)
 				{
 					imgDown.Dispose();
@@ -455,7 +460,11 @@ namespace EvreRex.TransparentControls
 			get { return mGradientBackgroundDisabled; }
 			set 
 			{ 
+				if(mGradientBackgroundDisabled!=null)
+					mGradientBackgroundDisabled.PropertyChanged-=new System.ComponentModel.PropertyChangedEventHandler(OnColor_PropertyChanged);
 				mGradientBackgroundDisabled = value; 
+				if(mGradientBackgroundDisabled!=null)
+					mGradientBackgroundDisabled.PropertyChanged+=new System.ComponentModel.PropertyChangedEventHandler(OnColor_PropertyChanged);
 				if(imgDisabled!=null)
 				{
 					imgDisabled.Dispose();
@@ -486,7 +495,11 @@ namespace EvreRex.TransparentControls
 			get { return mGradientBackgroundFocused; }
 			set 
 			{ 
+				if(mGradientBackgroundFocused!=null)
+					mGradientBackgroundFocused.PropertyChanged-=new System.ComponentModel.PropertyChangedEventHandler(OnColor_PropertyChanged);
 				mGradientBackgroundFocused = value;
+				if(mGradientBackgroundFocused!=null)
+					mGradientBackgroundFocused.PropertyChanged+=new System.ComponentModel.PropertyChangedEventHandler(OnColor_PropertyChanged);
 				if(imgUp!=null)
 				{
 					imgUp.Dispose();
