@@ -466,8 +466,7 @@ namespace DatabaseSearch
 			catch (SqlCeException ex)
 			{
 				ProjectData.SetProjectError(ex);
-				SqlCeException ex2 = ex;
-				MessageBox.Show(ex2.Message);
+				MessageBox.Show(ex.Message);
 				// Closed once Load has returned: Mono fails to close a form with a Menu from inside Load.
 				base.BeginInvoke(new MethodInvoker(base.Close));
 				ProjectData.ClearProjectError();
@@ -603,10 +602,9 @@ namespace DatabaseSearch
 			this.m_OldIndex = -1;
 			// The reader is forward-only, so -1 lets the next gather of row 0 count as a new row
 			// and call Read before any field is used.
-			EvreRex.SearchBox.SearchBox searchBox = this.SearchBox1;
-			string text = searchBox.Text;
+			string text = this.SearchBox1.Text;
 			this.LoadItems(ref text);
-			searchBox.Text = text;
+			this.SearchBox1.Text = text;
 		}
 
 		private void tvbExit_Click(object sender, EventArgs e)
