@@ -321,15 +321,15 @@ namespace DatabaseSearch
 			{
 				// The handler is unhooked from the old control and hooked to the new one, so
 				// replacing the control never leaves a duplicate or stale subscription.
-				GatheringItemEventHandler value2 = this.TouchList1_GatheringItemEvent;
+				GatheringItemEventHandler handler = this.TouchList1_GatheringItemEvent;
 				if (this._TouchList1 != null)
 				{
-					this._TouchList1.GatheringItemEvent -= value2;
+					this._TouchList1.GatheringItemEvent -= handler;
 				}
 				this._TouchList1 = value;
 				if (this._TouchList1 != null)
 				{
-					this._TouchList1.GatheringItemEvent += value2;
+					this._TouchList1.GatheringItemEvent += handler;
 				}
 			}
 		}
@@ -345,15 +345,15 @@ namespace DatabaseSearch
 			[MethodImpl(MethodImplOptions.Synchronized)]
 			set
 			{
-				EventHandler value2 = this.SearchBox1_TextChanged;
+				EventHandler handler = this.SearchBox1_TextChanged;
 				if (this._SearchBox1 != null)
 				{
-					this._SearchBox1.TextChanged -= value2;
+					this._SearchBox1.TextChanged -= handler;
 				}
 				this._SearchBox1 = value;
 				if (this._SearchBox1 != null)
 				{
-					this._SearchBox1.TextChanged += value2;
+					this._SearchBox1.TextChanged += handler;
 				}
 			}
 		}
@@ -429,15 +429,15 @@ namespace DatabaseSearch
 			[MethodImpl(MethodImplOptions.Synchronized)]
 			set
 			{
-				EventHandler value2 = this.tvbExit_Click;
+				EventHandler handler = this.tvbExit_Click;
 				if (this._tvbExit != null)
 				{
-					this._tvbExit.Click -= value2;
+					this._tvbExit.Click -= handler;
 				}
 				this._tvbExit = value;
 				if (this._tvbExit != null)
 				{
-					this._tvbExit.Click += value2;
+					this._tvbExit.Click += handler;
 				}
 			}
 		}
