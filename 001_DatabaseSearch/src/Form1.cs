@@ -548,11 +548,11 @@ namespace DatabaseSearch
 			}
 			else if (Operators.CompareString(args.RowItemStyle.Name, "EnglishName", TextCompare: false) == 0)
 			{
-				string text = this.TouchList1.Rows[args.RowIndex].Items["Name"].Tag.ToString();
+				string productId = this.TouchList1.Rows[args.RowIndex].Items["Name"].Tag.ToString();
 				string cmdText = "SELECT [English Name] FROM Products WHERE [Product ID]=@ProductID";
 				using (SqlCeCommand sqlCeCommand = new SqlCeCommand(cmdText, this.m_Connection))
 				{
-					sqlCeCommand.Parameters.AddWithValue("@ProductID", Conversions.ToInteger(text));
+					sqlCeCommand.Parameters.AddWithValue("@ProductID", Conversions.ToInteger(productId));
 					using (SqlCeDataReader sqlCeDataReader = sqlCeCommand.ExecuteReader())
 					{
 						sqlCeDataReader.Read();
@@ -584,10 +584,10 @@ namespace DatabaseSearch
 				{
 					rowItemImage.TImageList = this.tImageList;
 				}
-				bool flag = Conversions.ToBoolean(this.m_Reader["Discontinued"]);
+				bool discontinued = Conversions.ToBoolean(this.m_Reader["Discontinued"]);
 				// Index 1 is the "Checked" image and 0 is "Unchecked", following the order the
 				// images were added to both lists.
-				rowItemImage.ImageIndex = Conversions.ToInteger(Interaction.IIf(flag, 1, 0));
+				rowItemImage.ImageIndex = Conversions.ToInteger(Interaction.IIf(discontinued, 1, 0));
 				args.Item = rowItemImage;
 			}
 			else if (args.RowItemStyle.GetType() == typeof(ItemStyleRectangle))
