@@ -520,10 +520,10 @@ namespace DatabaseSearch
 			// Row style indices follow the RowStyles order: 0 "Normal" and 1 "Alternative",
 			// alternating by row parity, and 2 "Selected". One row is added per counted product,
 			// so AllRowsCount must be set before this runs.
-			for (int num = 0; num < this.TouchList1.AllRowsCount; num = checked(num + 1))
+			for (int i = 0; i < this.TouchList1.AllRowsCount; i++)
 			{
 				EvreRex.Row row;
-				if (num % 2 == 0)
+				if (i % 2 == 0)
 				{
 					row = new EvreRex.Row(0, 2);
 				}
@@ -531,7 +531,7 @@ namespace DatabaseSearch
 				{
 					row = new EvreRex.Row(1, 2);
 				}
-				row.RowIndex = num;
+				row.RowIndex = i;
 				this.TouchList1.Rows.Add(row);
 			}
 		}
