@@ -592,8 +592,7 @@ namespace DatabaseSearch
 			}
 			else if (args.RowItemStyle.GetType() == typeof(ItemStyleRectangle))
 			{
-				RowItemRectangle item = new RowItemRectangle();
-				args.Item = item;
+				args.Item = new RowItemRectangle();
 			}
 		}
 

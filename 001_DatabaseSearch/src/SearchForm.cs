@@ -158,12 +158,10 @@ namespace DatabaseSearch {
           itemImage.TImageList = tImageList;
         }
 
-        bool bBool = (bool)m_Reader["Discontinued"];
-        itemImage.ImageIndex = bBool ? 1 : 0;
+        itemImage.ImageIndex = (bool)m_Reader["Discontinued"] ? 1 : 0;
         args.Item = itemImage;
       } else if (args.RowItemStyle is ItemStyleRectangle) {
-        RowItemRectangle item = new RowItemRectangle();
-        args.Item = item;
+        args.Item = new RowItemRectangle();
       }
     }
 
