@@ -1,50 +1,50 @@
 /// <summary>
-/// A rectangle in float coordinates: ge is X, gf is Y, gg is Width and gh is Height.
+/// A rectangle in float coordinates.
 /// </summary>
 internal struct ControlBounds
 {
-    internal float ge;
-    internal float gf;
-    internal float gg;
-    internal float gh;
+    internal float X;
+    internal float Y;
+    internal float Width;
+    internal float Height;
 
     internal ControlBounds(float x, float y, float width, float height)
     {
-        this.ge = x;
-        this.gf = y;
-        this.gg = width;
-        this.gh = height;
+        this.X = x;
+        this.Y = y;
+        this.Width = width;
+        this.Height = height;
     }
 
     /// <summary>
     /// Right edge
     /// </summary>
-    internal float gk()
+    internal float Right()
     {
-        return this.ge + this.gg;
+        return this.X + this.Width;
     }
 
     /// <summary>
     /// Bottom edge
     /// </summary>
-    internal float gl()
+    internal float Bottom()
     {
-        return this.gf + this.gh;
+        return this.Y + this.Height;
     }
 }
 
 /// <summary>
-/// A point in float coordinates: gb is X, gc is Y.
+/// A point in float coordinates.
 /// </summary>
 internal struct FloatPoint
 {
-    internal float gb;
-    internal float gc;
+    internal float X;
+    internal float Y;
 
     internal FloatPoint(float x, float y)
     {
-        this.gb = x;
-        this.gc = y;
+        this.X = x;
+        this.Y = y;
     }
 }
 

@@ -44,7 +44,7 @@ internal sealed class GdiGraphics : IDisposable
     /// </summary>
     internal void cy(OutlinePen pen, FloatPoint point1, FloatPoint point2)
     {
-        this.graphics.DrawLine(pen.pen, point1.gb, point1.gc, point2.gb, point2.gc);
+        this.graphics.DrawLine(pen.pen, point1.X, point1.Y, point2.X, point2.Y);
     }
 
     /// <summary>
@@ -68,7 +68,7 @@ internal sealed class GdiGraphics : IDisposable
     /// </summary>
     internal void je(OutlinePen pen, ControlBounds bounds)
     {
-        this.graphics.DrawEllipse(pen.pen, bounds.ge, bounds.gf, bounds.gg, bounds.gh);
+        this.graphics.DrawEllipse(pen.pen, bounds.X, bounds.Y, bounds.Width, bounds.Height);
     }
 
     /// <summary>
@@ -76,7 +76,7 @@ internal sealed class GdiGraphics : IDisposable
     /// </summary>
     internal void jg(GradientBrushWrapper brush, ControlBounds bounds)
     {
-        this.graphics.FillRectangle(brush.brush, bounds.ge, bounds.gf, bounds.gg, bounds.gh);
+        this.graphics.FillRectangle(brush.brush, bounds.X, bounds.Y, bounds.Width, bounds.Height);
     }
 
     public void Dispose()
@@ -125,7 +125,7 @@ internal sealed class GradientBrushWrapper : IDisposable
 
     internal GradientBrushWrapper(FloatPoint point1, FloatPoint point2, Color color1, Color color2)
     {
-        this.brush = new LinearGradientBrush(new PointF(point1.gb, point1.gc), new PointF(point2.gb, point2.gc), color1, color2);
+        this.brush = new LinearGradientBrush(new PointF(point1.X, point1.Y), new PointF(point2.X, point2.Y), color1, color2);
     }
 
     public void Dispose()

@@ -397,7 +397,7 @@ namespace EvreRex.SearchBox
                 imgAttributes.SetColorKey(this.GetContrastingColor(), this.GetContrastingColor());
 
                 ControlBounds clearButton = this.ClearButtonRectangle();
-                RectangleF rectClear = new RectangleF(clearButton.ge, clearButton.gf, clearButton.gg, clearButton.gh);
+                RectangleF rectClear = new RectangleF(clearButton.X, clearButton.Y, clearButton.Width, clearButton.Height);
 
                 Rectangle r = Rectangle.Round(rectClear);
                 // The mask bitmap is sized from ClearButtonRectangle. When the button bitmaps are
@@ -456,9 +456,9 @@ namespace EvreRex.SearchBox
                 Point tmp = Control.MousePosition;
                 tmp = PointToClient(tmp);
                 ControlBounds rectClear = this.ClearButtonRectangle();
-                if (rectClear.ge <= tmp.X && rectClear.gk() >= tmp.X
-                    && rectClear.gf <= tmp.Y
-                    && rectClear.gl() >= tmp.Y)  // If the click is inside the clear button, clear the text
+                if (rectClear.X <= tmp.X && rectClear.Right() >= tmp.X
+                    && rectClear.Y <= tmp.Y
+                    && rectClear.Bottom() >= tmp.Y)  // If the click is inside the clear button, clear the text
                 {
                     this._innerTextBox.Text = string.Empty;
                     // When the textbox has focus, the entered state is kept so the user can type
@@ -576,13 +576,13 @@ namespace EvreRex.SearchBox
 
                     for (int i = 0; i < colorAmount; i++)
                     {
-                        using (var brush = new GradientBrushWrapper(new FloatPoint(0f, 0f), new FloatPoint(0f, bounds.gh), SurroundingColor[i], SurroundingColor[i + 1]))
+                        using (var brush = new GradientBrushWrapper(new FloatPoint(0f, 0f), new FloatPoint(0f, bounds.Height), SurroundingColor[i], SurroundingColor[i + 1]))
                         {
                             gr.jg(brush, bounds);
                         }
                         // Each band starts where the previous one ends. The gradient endpoints
                         // stay at y 0 to band height.
-                        bounds.gf += bounds.gh;
+                        bounds.Y += bounds.Height;
                     }
                 }
 
@@ -652,9 +652,9 @@ namespace EvreRex.SearchBox
 
                     float diameterRate = 0.2f,
                           radiusRate = 0.9f,
-                          ringSize = magnifyingGlass.gh * 0.55f, // 55% of the button height
-                          x = magnifyingGlass.ge + diameterRate * magnifyingGlass.gg,
-                          y = magnifyingGlass.gf + diameterRate * magnifyingGlass.gh;
+                          ringSize = magnifyingGlass.Height * 0.55f, // 55% of the button height
+                          x = magnifyingGlass.X + diameterRate * magnifyingGlass.Width,
+                          y = magnifyingGlass.Y + diameterRate * magnifyingGlass.Height;
 
                     ControlBounds ellipseRectangle = new ControlBounds(x, y, ringSize, ringSize);
 
@@ -663,8 +663,8 @@ namespace EvreRex.SearchBox
 
                     // Draw the handle of the glass
                     gr.cz(BluePen,
-                        ellipseRectangle.ge + magnifyingGlass.gg * radiusRate,
-                        ellipseRectangle.gf + magnifyingGlass.gh * radiusRate,
+                        ellipseRectangle.X + magnifyingGlass.Width * radiusRate,
+                        ellipseRectangle.Y + magnifyingGlass.Height * radiusRate,
                         (float)(x + ringSize * (0.5 + Math.Sqrt(2) / 4)),
                         (float)(y + ringSize * (0.5 + Math.Sqrt(2) / 4)));
                 }
@@ -683,7 +683,7 @@ namespace EvreRex.SearchBox
             if (this._maskBitmap == null)
             {
                 ControlBounds r = this.ClearButtonRectangle();
-                _maskBitmap = new Bitmap((int)r.gg, (int)r.gh);
+                _maskBitmap = new Bitmap((int)r.Width, (int)r.Height);
                 _maskBitmapGr = Graphics.FromImage(_maskBitmap);
                 // Cleared to BackColor so the square corners outside the grey disc blend into the
                 // inner field.
@@ -694,18 +694,18 @@ namespace EvreRex.SearchBox
                     gr.cy(RenderQuality.AntiAlias);
                     using (var brush = new SolidFillBrush(Darkgray))
                     {
-                        gr.cy(brush, 0f, 0f, r.gg, r.gh);
+                        gr.cy(brush, 0f, 0f, r.Width, r.Height);
                     }
 
                     // The cross endpoints are symmetric about the centre: 0.15+0.35/√2... With a
                     // 15 px button the points are about (4.4, 4.4) and (10.6, 10.6).
-                    FloatPoint point1 = new FloatPoint((1.3f - (float)System.Math.Sqrt(2d) / 2f) * r.gg / 2f, (1.3f - (float)System.Math.Sqrt(2d) / 2f) * r.gh / 2f),
-                        point2 = new FloatPoint((0.7f + (float)System.Math.Sqrt(2d) / 2f) * r.gg / 2f, (0.7f + (float)System.Math.Sqrt(2d) / 2f) * r.gh / 2f);
+                    FloatPoint point1 = new FloatPoint((1.3f - (float)System.Math.Sqrt(2d) / 2f) * r.Width / 2f, (1.3f - (float)System.Math.Sqrt(2d) / 2f) * r.Height / 2f),
+                        point2 = new FloatPoint((0.7f + (float)System.Math.Sqrt(2d) / 2f) * r.Width / 2f, (0.7f + (float)System.Math.Sqrt(2d) / 2f) * r.Height / 2f);
 
                     using (OutlinePen pen = new OutlinePen(this.BackColor, 2f * _the_scaleFactor.Height))
                     {
                         gr.cy(pen, point1, point2);
-                        gr.cz(pen, point2.gb, point1.gc, point1.gc, point2.gb);
+                        gr.cz(pen, point2.X, point1.Y, point1.Y, point2.X);
                     }
                 }
 
@@ -826,10 +826,10 @@ namespace EvreRex.SearchBox
         private bool ClickedMagnifyingGlass(Point point)
         {
             ControlBounds magnifyingGlassRectangle = MagnifyingGlassRectangle();
-            if (point.X >= magnifyingGlassRectangle.ge
-                && point.X <= magnifyingGlassRectangle.ge + magnifyingGlassRectangle.gg
-                && point.Y >= magnifyingGlassRectangle.gf
-                && point.Y <= magnifyingGlassRectangle.gf + magnifyingGlassRectangle.gh)
+            if (point.X >= magnifyingGlassRectangle.X
+                && point.X <= magnifyingGlassRectangle.X + magnifyingGlassRectangle.Width
+                && point.Y >= magnifyingGlassRectangle.Y
+                && point.Y <= magnifyingGlassRectangle.Y + magnifyingGlassRectangle.Height)
             {
                 return true;
             }
