@@ -18,7 +18,7 @@ internal sealed class GdiGraphics : IDisposable
     /// <summary>
     /// Sets the smoothing of what is drawn next
     /// </summary>
-    internal void cy(RenderQuality quality)
+    internal void SetQuality(RenderQuality quality)
     {
         RoundRectPainter.SetQuality(this.graphics, quality);
     }
@@ -26,7 +26,7 @@ internal sealed class GdiGraphics : IDisposable
     /// <summary>
     /// Fills a rounded rectangle
     /// </summary>
-    internal void cy(SolidFillBrush brush, float x, float y, float width, float height, float radius)
+    internal void FillRoundRectangle(SolidFillBrush brush, float x, float y, float width, float height, float radius)
     {
         RoundRectPainter.Fill(this.graphics, brush.brush, new RectangleF(x, y, width, height), radius);
     }
@@ -34,7 +34,7 @@ internal sealed class GdiGraphics : IDisposable
     /// <summary>
     /// Fills an ellipse
     /// </summary>
-    internal void cy(SolidFillBrush brush, float x, float y, float width, float height)
+    internal void FillEllipse(SolidFillBrush brush, float x, float y, float width, float height)
     {
         this.graphics.FillEllipse(brush.brush, x, y, width, height);
     }
@@ -42,7 +42,7 @@ internal sealed class GdiGraphics : IDisposable
     /// <summary>
     /// Draws a line
     /// </summary>
-    internal void cy(OutlinePen pen, FloatPoint point1, FloatPoint point2)
+    internal void DrawLine(OutlinePen pen, FloatPoint point1, FloatPoint point2)
     {
         this.graphics.DrawLine(pen.pen, point1.X, point1.Y, point2.X, point2.Y);
     }
@@ -50,7 +50,7 @@ internal sealed class GdiGraphics : IDisposable
     /// <summary>
     /// Draws a line
     /// </summary>
-    internal void cz(OutlinePen pen, float x1, float y1, float x2, float y2)
+    internal void DrawLine(OutlinePen pen, float x1, float y1, float x2, float y2)
     {
         this.graphics.DrawLine(pen.pen, x1, y1, x2, y2);
     }
@@ -58,7 +58,7 @@ internal sealed class GdiGraphics : IDisposable
     /// <summary>
     /// Outlines a rounded rectangle
     /// </summary>
-    internal void da(OutlinePen pen, float x, float y, float width, float height, float radius)
+    internal void DrawRoundRectangle(OutlinePen pen, float x, float y, float width, float height, float radius)
     {
         RoundRectPainter.Draw(this.graphics, pen.pen, new RectangleF(x, y, width, height), radius);
     }
@@ -66,7 +66,7 @@ internal sealed class GdiGraphics : IDisposable
     /// <summary>
     /// Outlines an ellipse
     /// </summary>
-    internal void je(OutlinePen pen, ControlBounds bounds)
+    internal void DrawEllipse(OutlinePen pen, ControlBounds bounds)
     {
         this.graphics.DrawEllipse(pen.pen, bounds.X, bounds.Y, bounds.Width, bounds.Height);
     }
@@ -74,7 +74,7 @@ internal sealed class GdiGraphics : IDisposable
     /// <summary>
     /// Fills a rectangle
     /// </summary>
-    internal void jg(GradientBrushWrapper brush, ControlBounds bounds)
+    internal void FillRectangle(GradientBrushWrapper brush, ControlBounds bounds)
     {
         this.graphics.FillRectangle(brush.brush, bounds.X, bounds.Y, bounds.Width, bounds.Height);
     }

@@ -578,7 +578,7 @@ namespace EvreRex.SearchBox
                     {
                         using (var brush = new GradientBrushWrapper(new FloatPoint(0f, 0f), new FloatPoint(0f, bounds.Height), SurroundingColor[i], SurroundingColor[i + 1]))
                         {
-                            gr.jg(brush, bounds);
+                            gr.FillRectangle(brush, bounds);
                         }
                         // Each band starts where the previous one ends. The gradient endpoints
                         // stay at y 0 to band height.
@@ -604,11 +604,11 @@ namespace EvreRex.SearchBox
                 float recY = Height * 0.15f;
                 float recWidth = 0.95f * (Width - 1);
                 float recHeight = 0.7f * (Height - 1);
-                gr.cy(RenderQuality.AntiAlias);
+                gr.SetQuality(RenderQuality.AntiAlias);
                 using (var brush = new SolidFillBrush(BackColor))
                 {
                     // The arch scales with the scale factor here, but not in RedrawBorder.
-                    gr.cy(brush, recX, recY, recWidth, recHeight, BorderArch * _the_scaleFactor.Height);
+                    gr.FillRoundRectangle(brush, recX, recY, recWidth, recHeight, BorderArch * _the_scaleFactor.Height);
                 }
             }
             this._innerTextBoxAreaImageGr.ReleaseHdc(hdc);
@@ -626,10 +626,10 @@ namespace EvreRex.SearchBox
                 float recY = Height * 0.15f;
                 float recWidth = 0.95f * (Width - 1);
                 float recHeight = 0.7f * (Height - 1);
-                gr.cy(RenderQuality.None);
+                gr.SetQuality(RenderQuality.None);
                 using (var pen = new OutlinePen(BorderColor, 1f))
                 {
-                    gr.da(pen, recX, recY, recWidth, recHeight, BorderArch);
+                    gr.DrawRoundRectangle(pen, recX, recY, recWidth, recHeight, BorderArch);
                 }
             }
             this._innerTextBoxAreaImageGr.ReleaseHdc(hdc);
@@ -644,7 +644,7 @@ namespace EvreRex.SearchBox
             IntPtr hdc = this._innerTextBoxAreaImageGr.GetHdc();
             using (GdiGraphics gr = new GdiGraphics((DeviceContextHandle)hdc))
             {
-                gr.cy(RenderQuality.AntiAlias);
+                gr.SetQuality(RenderQuality.AntiAlias);
 
                 using (OutlinePen BluePen = new OutlinePen(Blue, 2f * _the_scaleFactor.Height))
                 {
@@ -659,10 +659,10 @@ namespace EvreRex.SearchBox
                     ControlBounds ellipseRectangle = new ControlBounds(x, y, ringSize, ringSize);
 
                     // Draw the ring of the glass
-                    gr.je(BluePen, ellipseRectangle);
+                    gr.DrawEllipse(BluePen, ellipseRectangle);
 
                     // Draw the handle of the glass
-                    gr.cz(BluePen,
+                    gr.DrawLine(BluePen,
                         ellipseRectangle.X + magnifyingGlass.Width * radiusRate,
                         ellipseRectangle.Y + magnifyingGlass.Height * radiusRate,
                         (float)(x + ringSize * (0.5 + Math.Sqrt(2) / 4)),
@@ -691,10 +691,10 @@ namespace EvreRex.SearchBox
                 IntPtr hdc = _maskBitmapGr.GetHdc();
                 using (GdiGraphics gr = new GdiGraphics((DeviceContextHandle)hdc))
                 {
-                    gr.cy(RenderQuality.AntiAlias);
+                    gr.SetQuality(RenderQuality.AntiAlias);
                     using (var brush = new SolidFillBrush(Darkgray))
                     {
-                        gr.cy(brush, 0f, 0f, r.Width, r.Height);
+                        gr.FillEllipse(brush, 0f, 0f, r.Width, r.Height);
                     }
 
                     // The cross endpoints are symmetric about the centre: 0.15+0.35/√2... With a
@@ -704,8 +704,8 @@ namespace EvreRex.SearchBox
 
                     using (OutlinePen pen = new OutlinePen(this.BackColor, 2f * _the_scaleFactor.Height))
                     {
-                        gr.cy(pen, point1, point2);
-                        gr.cz(pen, point2.X, point1.Y, point1.Y, point2.X);
+                        gr.DrawLine(pen, point1, point2);
+                        gr.DrawLine(pen, point2.X, point1.Y, point1.Y, point2.X);
                     }
                 }
 
