@@ -7,11 +7,10 @@ internal sealed partial class SubclassTextBox {
 	}
 
 	/// <summary>
-	/// Subscribes to the Enter notification. The handlers are kept in hostSizeChanged, the one
-	/// handler field of this class.
+	/// Subscribes to the Enter notification. The handlers are kept in enterPressed.
 	/// </summary>
-	internal void ca(System.EventHandler value) {
-		hostSizeChanged += value;
+	internal void AddEnterPressedHandler(System.EventHandler value) {
+		enterPressed += value;
 	}
 
 	/// <summary>
@@ -21,8 +20,8 @@ internal sealed partial class SubclassTextBox {
 	/// </summary>
 	private System.IntPtr NewWindowProc(System.IntPtr hWnd, uint msg, System.IntPtr wParam, System.IntPtr lParam) {
 		if (msg == WM_CHAR && wParam.ToInt32() == VK_RETURN) {
-			if (hostSizeChanged != null) {
-				hostSizeChanged(this, System.EventArgs.Empty);
+			if (enterPressed != null) {
+				enterPressed(this, System.EventArgs.Empty);
 			}
 			return System.IntPtr.Zero;
 		}

@@ -1,7 +1,7 @@
 internal sealed partial class SubclassTextBox : System.Windows.Forms.TextBox {
 	private System.ComponentModel.IContainer components;
 	private System.IntPtr prevWndProc;
-	private System.EventHandler hostSizeChanged;
+	private System.EventHandler enterPressed;
 	private NativeCallback winProcHandler;
 
 	public SubclassTextBox() {

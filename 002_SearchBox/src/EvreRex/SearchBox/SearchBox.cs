@@ -63,7 +63,7 @@ namespace EvreRex.SearchBox
             this._innerTextBox = new SubclassTextBox();
             // The Enter notification comes from the subclassed textbox, not from KeyDown.
             // InnerTextBox_KeyDown swallows Return, so this is the only route to EnterPressed.
-            this._innerTextBox.ca(new EventHandler(this.InnerTextBox_EnterPressed));
+            this._innerTextBox.AddEnterPressedHandler(new EventHandler(this.InnerTextBox_EnterPressed));
             base.Controls.Add(this._innerTextBox);
             this._innerTextBox.BackColor = this.BackColor;
             // Multiline is set so that the box can be sized freely to the height computed in
