@@ -42,7 +42,7 @@ namespace EvreRex.SearchBox
         private Bitmap _maskBitmap;
         private Graphics _maskBitmapGr;
         private bool _textEntered;
-        private SizeF _the_scaleFactor;
+        private SizeF _scaleFactor;
         private bool _textChanged;
 
         #endregion Fields
@@ -59,7 +59,7 @@ namespace EvreRex.SearchBox
             this._surroundingColor = SearchBox._DefGradientColors;
             this._shadowText = SearchBox._DefaultText;
             this._shadowTextColor = SearchBox._DefShadowTextColor;
-            this._the_scaleFactor = new SizeF(1f, 1f);
+            this._scaleFactor = new SizeF(1f, 1f);
             this._innerTextBox = new SubclassTextBox();
             // The Enter notification comes from the subclassed textbox, not from KeyDown.
             // InnerTextBox_KeyDown swallows Return, so this is the only route to EnterPressed.
@@ -418,7 +418,7 @@ namespace EvreRex.SearchBox
             base.ScaleControl(factor, specified);
             // The factor scales pen widths and the arch, and it divides the font size in
             // LocateAndResizeInnerTextBox so the font does not grow twice.
-            this._the_scaleFactor = factor;
+            this._scaleFactor = factor;
         }
 
         /// <summary>
@@ -608,7 +608,7 @@ namespace EvreRex.SearchBox
                 using (var brush = new SolidFillBrush(BackColor))
                 {
                     // The arch scales with the scale factor here, but not in RedrawBorder.
-                    gr.FillRoundRectangle(brush, recX, recY, recWidth, recHeight, BorderArch * _the_scaleFactor.Height);
+                    gr.FillRoundRectangle(brush, recX, recY, recWidth, recHeight, BorderArch * _scaleFactor.Height);
                 }
             }
             this._innerTextBoxAreaImageGr.ReleaseHdc(hdc);
@@ -646,7 +646,7 @@ namespace EvreRex.SearchBox
             {
                 gr.SetQuality(RenderQuality.AntiAlias);
 
-                using (OutlinePen BluePen = new OutlinePen(Blue, 2f * _the_scaleFactor.Height))
+                using (OutlinePen BluePen = new OutlinePen(Blue, 2f * _scaleFactor.Height))
                 {
                     ControlBounds magnifyingGlass = this.MagnifyingGlassRectangle();
 
@@ -702,7 +702,7 @@ namespace EvreRex.SearchBox
                     FloatPoint point1 = new FloatPoint((1.3f - (float)System.Math.Sqrt(2d) / 2f) * r.Width / 2f, (1.3f - (float)System.Math.Sqrt(2d) / 2f) * r.Height / 2f),
                         point2 = new FloatPoint((0.7f + (float)System.Math.Sqrt(2d) / 2f) * r.Width / 2f, (0.7f + (float)System.Math.Sqrt(2d) / 2f) * r.Height / 2f);
 
-                    using (OutlinePen pen = new OutlinePen(this.BackColor, 2f * _the_scaleFactor.Height))
+                    using (OutlinePen pen = new OutlinePen(this.BackColor, 2f * _scaleFactor.Height))
                     {
                         gr.DrawLine(pen, point1, point2);
                         gr.DrawLine(pen, point2.X, point1.Y, point1.Y, point2.X);
@@ -901,7 +901,7 @@ namespace EvreRex.SearchBox
 
             // The font is a quarter of the control height, divided by the scale factor. For 36 px
             // at 1x this is 9.
-            this._innerTextBox.Font = new Font(fontFamily, this.Height / 4f / _the_scaleFactor.Height, fontStyle);
+            this._innerTextBox.Font = new Font(fontFamily, this.Height / 4f / _scaleFactor.Height, fontStyle);
             oldFont.Dispose();
         }
 
