@@ -7,14 +7,14 @@ internal static class GdiplusNative
     /// Starts GDI+. There is no GdiplusShutdown here: it would shut GDI+ down for the whole process.
     /// </summary>
     [DllImport("gdiplus")]
-    internal static extern GdiplusStatus GdiplusStartup(out IntPtr token, GdiplusStartupSettings input, out GdiplusToken output);
+    internal static extern GdiplusStatus GdiplusStartup(out IntPtr token, GdiplusStartupInput input, out GdiplusStartupOutput output);
 }
 
 /// <summary>
 /// The native GdiplusStartupInput record; GDI+ accepts only version 1.
 /// </summary>
 [StructLayout(LayoutKind.Sequential)]
-internal sealed class GdiplusStartupSettings
+internal sealed class GdiplusStartupInput
 {
     internal int GdiplusVersion = 1;
     internal IntPtr DebugEventCallback;

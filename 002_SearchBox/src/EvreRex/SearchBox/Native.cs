@@ -69,12 +69,12 @@ internal struct NativePoint
 }
 
 /// <summary>
-/// This is filled as the out token by GdiplusStartup and is treated as opaque.
+/// The native GdiplusStartupOutput record, filled in by GdiplusStartup and not read here.
 /// </summary>
-internal struct GdiplusToken
+internal struct GdiplusStartupOutput
 {
-    private IntPtr firstHandle;
-    private IntPtr secondHandle;
+    private IntPtr notificationHook;
+    private IntPtr notificationUnhook;
 }
 
 internal struct OpaqueHandleOne

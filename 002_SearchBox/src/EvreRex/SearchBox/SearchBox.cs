@@ -33,8 +33,8 @@ namespace EvreRex.SearchBox
         private Color _borderColor;
         private Color[] _surroundingColor;
         private Color _shadowTextColor;
-        private GdiplusToken _gdiplusStartupOutput;
-        private IntPtr _gdiplusHandle;
+        private GdiplusStartupOutput _gdiplusStartupOutput;
+        private IntPtr _gdiplusToken;
         private string _shadowText;
         private SubclassTextBox _innerTextBox;
         private Bitmap _innerTextBoxAreaImage;
@@ -94,7 +94,7 @@ namespace EvreRex.SearchBox
             this.LocateAndResizeInnerTextBox();
             // GDI+ is started once per control. The drawing helpers below work on HDCs through
             // GdiGraphics, which depends on this.
-            GdiplusNative.GdiplusStartup(out this._gdiplusHandle, new GdiplusStartupSettings(), out this._gdiplusStartupOutput);
+            GdiplusNative.GdiplusStartup(out this._gdiplusToken, new GdiplusStartupInput(), out this._gdiplusStartupOutput);
         }
 
         #endregion Constructors
