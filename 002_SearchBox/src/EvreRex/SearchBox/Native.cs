@@ -2,29 +2,6 @@ using System;
 using System.Runtime.InteropServices;
 
 /// <summary>
-/// Sequential Unicode layout matching the COM STATSTG record filled in by IStream.Stat.
-/// </summary>
-[StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode)]
-internal struct StatStorage
-{
-    [MarshalAs(UnmanagedType.LPWStr)]
-    public string Name;
-    public int StorageType;
-    public long Size;
-    /// <summary>
-    /// The time fields are two 32-bit ints, the same size as the native FILETIME.
-    /// </summary>
-    public NativePoint ModifiedTime;
-    public NativePoint CreationTime;
-    public NativePoint AccessTime;
-    public int Mode;
-    public int LocksSupported;
-    public Guid ClassId;
-    public int StateBits;
-    public int Reserved;
-}
-
-/// <summary>
 /// Values match the GDI+ Status codes returned by flat API calls.
 /// </summary>
 internal enum GdiplusStatus
@@ -115,7 +92,7 @@ namespace EvreRex.SearchBox
         void Revert();
         void LockRegion(long libOffset, long cb, int dwLockType);
         void UnlockRegion(long libOffset, long cb, int dwLockType);
-        void Stat([Out] out StatStorage pstatstg, int grfStatFlag);
+        void Stat([Out] out System.Runtime.InteropServices.ComTypes.STATSTG pstatstg, int grfStatFlag);
         void Clone([Out] out IStream ppstm);
     }
 }
