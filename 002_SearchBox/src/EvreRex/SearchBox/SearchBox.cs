@@ -397,9 +397,7 @@ namespace EvreRex.SearchBox
                 imgAttributes.SetColorKey(this.GetContrastingColor(), this.GetContrastingColor());
 
                 ControlBounds clearButton = this.ClearButtonRectangle();
-                RectangleF rectClear = new RectangleF(clearButton.X, clearButton.Y, clearButton.Width, clearButton.Height);
-
-                Rectangle r = Rectangle.Round(rectClear);
+                Rectangle r = Rectangle.Round(new RectangleF(clearButton.X, clearButton.Y, clearButton.Width, clearButton.Height));
                 // The mask bitmap is sized from ClearButtonRectangle. When the button bitmaps are
                 // discarded by a resize, RedrawClearButton must run again before this call,
                 // because it is the only place that recreates _maskBitmap.
@@ -517,8 +515,7 @@ namespace EvreRex.SearchBox
             base.OnMouseDown(e);
             // Magnifying-glass clicks are detected on mouse down, independent of whether any text
             // is entered.
-            Point tmp = new Point(e.X, e.Y);
-            if (this.ClickedMagnifyingGlass(tmp))
+            if (this.ClickedMagnifyingGlass(new Point(e.X, e.Y)))
             {
                 this.OnMagnifyingGlassClick(EventArgs.Empty);
             }
