@@ -74,7 +74,7 @@ namespace EvreRex.TransparentControls
 		{
 			get { return staticImageFileChecked; }
 			set {
-				TImageButton.aix(ref staticImageChecked, ref staticImageFileChecked, value);
+				TImageButton.InitStaticFileImage(ref staticImageChecked, ref staticImageFileChecked, value);
 			}
 		}	
 	
@@ -91,7 +91,7 @@ namespace EvreRex.TransparentControls
 		{
 			get { return staticImageFileUnchecked; }
 			set {
-				TImageButton.aix(ref staticImageUnchecked, ref staticImageFileUnchecked, value);
+				TImageButton.InitStaticFileImage(ref staticImageUnchecked, ref staticImageFileUnchecked, value);
 			}
 		}		
 	
@@ -107,7 +107,7 @@ namespace EvreRex.TransparentControls
 		{
 			get { return staticImageFileCheckedFocused; }
 			set {
-				TImageButton.aix(ref staticImageCheckedFocused, ref staticImageFileCheckedFocused, value);
+				TImageButton.InitStaticFileImage(ref staticImageCheckedFocused, ref staticImageFileCheckedFocused, value);
 			}
 		}	
 	
@@ -125,7 +125,7 @@ namespace EvreRex.TransparentControls
 		{
 			get { return staticImageFileUncheckedFocused; }
 			set {
-				TImageButton.aix(ref staticImageUncheckedFocused, ref staticImageFileUncheckedFocused, value);
+				TImageButton.InitStaticFileImage(ref staticImageUncheckedFocused, ref staticImageFileUncheckedFocused, value);
 			}
 		}		
 	
@@ -500,7 +500,7 @@ namespace EvreRex.TransparentControls
 		{
 			string propName = ao.ox(252851734);
 			
-			TButtonBase.agl(ref this.imageUncheckedRestored, anAssembly, aResourceName, propName);
+			TButtonBase.CreateIcon(ref this.imageUncheckedRestored, anAssembly, aResourceName, propName);
 		}
 
 		
@@ -554,7 +554,7 @@ namespace EvreRex.TransparentControls
 		{
 			string propName = ao.ox(252851693);
 			
-			TButtonBase.agl(ref this.imageUncheckedFocusedRestored, anAssembly, aResourceName, propName);
+			TButtonBase.CreateIcon(ref this.imageUncheckedFocusedRestored, anAssembly, aResourceName, propName);
 		}
 		
 		
@@ -610,7 +610,7 @@ namespace EvreRex.TransparentControls
 		{
 			string propName = ao.ox(252851405);
 			
-			TButtonBase.agl(ref this.imageCheckedRestored, anAssembly, aResourceName, propName);
+			TButtonBase.CreateIcon(ref this.imageCheckedRestored, anAssembly, aResourceName, propName);
 		}
 		 
 		
@@ -666,7 +666,7 @@ namespace EvreRex.TransparentControls
 		{
 			string propName = ao.ox(252851110);
 			
-			TButtonBase.agl(ref this.imageCheckedFocusedRestored, anAssembly, aResourceName, propName);
+			TButtonBase.CreateIcon(ref this.imageCheckedFocusedRestored, anAssembly, aResourceName, propName);
 		}
 		
 		
@@ -994,9 +994,9 @@ namespace EvreRex.TransparentControls
 		/// The resource assembly is whatever StaticAssemblyForResources holds at the time of the
 		/// call, so that field has to be set before any StaticImageResx property.
 		/// </summary>
-		private static bool StaticImage_Assign(ref bs imageX, ref String pathX, String pu)
+		private static bool StaticImage_Assign(ref bs imageX, ref String pathX, String value)
 		{
-			return TImageButton.aiz(TRadioButton.StaticAssemblyForResources, ref imageX, ref pathX, pu);
+			return TImageButton.InitStaticResxImage(TRadioButton.StaticAssemblyForResources, ref imageX, ref pathX, value);
  		}
 	}
 }
