@@ -19,15 +19,4 @@ namespace EvreRex.TransparentControls
 			}
 		}
 	}
-
-	/// <summary>
-	/// The same blend under the name TPanelVista and TLabel use.
-	/// </summary>
-	internal static class ALDImageGraphics
-	{
-		internal static void BitBlt(Graphics g, Bitmap image, byte alpha, int x, int y)
-		{
-			OpacityRenderer.DrawImageTransparent(g, image, alpha, x, y);
-		}
-	}
 }

@@ -553,7 +553,7 @@ namespace EvreRex.TransparentControls
             this.GetGraphicsCorrectGraphics(ref e);
 
             // Draw the temp image
-            ALDImageGraphics.BitBlt(e, bmp, this.mBackColorOpacity, controlRect.X, controlRect.Y);
+            OpacityRenderer.DrawImageTransparent(e, bmp, this.mBackColorOpacity, controlRect.X, controlRect.Y);
             bmp.Dispose();
             bmp = null;
         }

@@ -434,7 +434,7 @@ namespace EvreRex.TransparentControls
                         this.DrawCorrectBackground(tmpGraphics, new Point(0, 0));
 
                         // Draw image using transparency
-                        ALDImageGraphics.BitBlt(tmpGraphics, fillBitmap, this.mBorderOpacity, 0, 0);
+                        OpacityRenderer.DrawImageTransparent(tmpGraphics, fillBitmap, this.mBorderOpacity, 0, 0);
                     }
 
                     fillBitmap.Dispose();
@@ -494,7 +494,7 @@ namespace EvreRex.TransparentControls
                         this.DrawCorrectBackground(tmpGraphics, new Point(0, 0));
 
                         // Draw the background image
-                        ALDImageGraphics.BitBlt(tmpGraphics, osBitmap, this.mBorderOpacity, 0, 0);
+                        OpacityRenderer.DrawImageTransparent(tmpGraphics, osBitmap, this.mBorderOpacity, 0, 0);
                     }
                 }
 
