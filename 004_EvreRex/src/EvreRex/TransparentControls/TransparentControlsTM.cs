@@ -569,7 +569,7 @@ namespace EvreRex.TransparentControls
 								}
 								else
 								{
-									SetIconIcon(ImageLoader.LoadFromFile(filename));
+									SetIconIcon(SkinImage.FromFile(filename));
 								}
 							}
 							catch(Exception)
@@ -632,7 +632,7 @@ namespace EvreRex.TransparentControls
 									// Resolves to the assembly that called this setter, usually
 									// the form that sets the property.
 									Assembly assembly = System.Reflection.Assembly.GetCallingAssembly();
-									SetIconIcon(ImageLoader.LoadFromResource(assembly,mImageResxIcon));	
+									SetIconIcon(SkinImage.FromResource(assembly,mImageResxIcon));	
 									mIconSize = new Size( GetIconIcon().GetSize().Width , GetIconIcon().GetSize().Height);
 								}
 							}
