@@ -35,7 +35,7 @@ namespace EvreRex
 
 		void UnlockRegion(long libOffset, long cb, int dwLockType);
 
-		void Stat(out StorageStat pstatstg, int grfStatFlag);
+		void Stat(out STATSTG pstatstg, int grfStatFlag);
 
 		void Clone(out IStream ppstm);
     }
