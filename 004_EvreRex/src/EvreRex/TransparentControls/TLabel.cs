@@ -68,7 +68,7 @@ namespace EvreRex.TransparentControls
                 {
                     // If the parent supports property-changed events, hook to them
                     System.ComponentModel.INotifyPropertyChanged awareParent
-                        = (System.ComponentModel.INotifyPropertyChanged)(this.Parent as System.ComponentModel.INotifyPropertyChanged);
+                        = this.Parent as System.ComponentModel.INotifyPropertyChanged;
 
                     if ((awareParent != null))
                     {
@@ -545,7 +545,7 @@ namespace EvreRex.TransparentControls
             {
                 if (bufferedGraphics != null)
                 {
-                    ((System.IDisposable)bufferedGraphics).Dispose();
+                    bufferedGraphics.Dispose();
                 }
             }
 

@@ -63,7 +63,7 @@ namespace EvreRex.TransparentControls
                 if ((this.Parent != null))
                 {
                     // Se  possibile controllare la proprit di Parent.Backcolor
-                    INotifyPropertyChanged awareParent = (INotifyPropertyChanged)(this.Parent as INotifyPropertyChanged);
+                    INotifyPropertyChanged awareParent = this.Parent as INotifyPropertyChanged;
 
                     if ((awareParent != null))
                     {
@@ -510,7 +510,7 @@ namespace EvreRex.TransparentControls
         // Disegna il background dgli elementi che eventualmente sono sotto al bottone
         private void DrawCorrectBackground(Graphics e, Point screenOffset)
         {
-            IControlBackground awareParent = (IControlBackground)(this.Parent as IControlBackground);
+            IControlBackground awareParent = this.Parent as IControlBackground;
 
             // Copy the background from its own properties
             if ((awareParent == null || awareParent.OffscreenImage == null))
