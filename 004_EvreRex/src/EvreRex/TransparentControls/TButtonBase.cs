@@ -628,8 +628,7 @@ namespace EvreRex.TransparentControls
 			if (touchMessageID != null && touchMessageID.Length > 0)
 			{
 				System.IO.Stream stream = System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream(touchMessageID);
-				Sound snd = new Sound(stream);
-				snd.Play();
+				new Sound(stream).Play();
 			}
 		}
 
@@ -637,8 +636,7 @@ namespace EvreRex.TransparentControls
 		{
 			if(aStream != null)
 			{
-				Sound snd = new Sound(aStream);
-				snd.Play();
+				new Sound(aStream).Play();
 			}
 		}
 
@@ -825,9 +823,7 @@ namespace EvreRex.TransparentControls
 				}
 				else if (aImgX != null)
 				{
-					int width = aImgX.Size.Width;
-					int height = aImgX.Size.Height;
-					Rectangle r1 = GetDrawingRect(ALocation, width, height);
+					Rectangle r1 = GetDrawingRect(ALocation, aImgX.Size.Width, aImgX.Size.Height);
 					// GetDrawingRect put right/bottom edges into Width/Height, so subtracting X/Y
 					// turns them back into the image size. In the example (20,10,80,30), this
 					// yields 60x20.
@@ -1159,8 +1155,7 @@ namespace EvreRex.TransparentControls
 			List<string> Lines = new List<string>();
 			foreach (string line in Split(aText, "\n"))
 			{
-				string[] textlines = BreakTextLine(g, f, line, maxWidth);
-				Lines.AddRange(textlines);
+				Lines.AddRange(BreakTextLine(g, f, line, maxWidth));
 			}
 			return Lines.ToArray();
 		}
@@ -1169,8 +1164,7 @@ namespace EvreRex.TransparentControls
             List<string> Lines = new List<string>();
             foreach (string line in Split(aText, "\r"))
             {
-                string[] textlines1 = BreakText1Line(g, f, line, maxWidth);
-                Lines.AddRange(textlines1);
+                Lines.AddRange(BreakText1Line(g, f, line, maxWidth));
             }
             return Lines.ToArray();
 		}
@@ -1395,8 +1389,7 @@ namespace EvreRex.TransparentControls
 		}
 		private Color GetFirstPixelColor(Bitmap img)
 		{
-			Color c = img.GetPixel(0,0);
-			return c;
+			return img.GetPixel(0,0);
 		}
 
 		/// <summary>
@@ -1434,8 +1427,7 @@ namespace EvreRex.TransparentControls
 
 		public string GetAppPath()
 		{
-			Assembly g = Assembly.GetExecutingAssembly();
-			return System.IO.Path.GetDirectoryName(g.GetName().CodeBase);
+			return System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase);
 		}
 	}//end of TButtonBase
 }//end of namespace
