@@ -373,8 +373,8 @@ namespace EvreRex.TransparentControls
 		}
 		public void ResetBorderColorPressed()
 		{
-			// Same value as DefaultBorderColorPressed, so the property stops being serialized.
-			mBorderColorPressed = Color.FromArgb(28, 81, 157);
+			// Back to DefaultBorderColorPressed, so the property stops being serialized.
+			mBorderColorPressed = DefaultBorderColorPressed;
 		}
 		#endregion
 
