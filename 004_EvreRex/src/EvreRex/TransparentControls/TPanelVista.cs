@@ -41,7 +41,7 @@ namespace EvreRex.TransparentControls
         /// Alpha applied to the whole rounded fill; values of 250 and above take the faster path
         /// that copies without blending.
         /// </summary>
-        private byte mBorderOpacity = 255;
+        private byte mOpacity = 255;
 
         public TPanelVista()
         {
@@ -155,13 +155,13 @@ namespace EvreRex.TransparentControls
         {
             get
             {
-                return mBorderOpacity;
+                return mOpacity;
             }
             set
             {
-                if ((this.mBorderOpacity != value))
+                if ((this.mOpacity != value))
                 {
-                    this.mBorderOpacity = value;
+                    this.mOpacity = value;
                     this.CleanDrawObjects();
                     this.Invalidate();
                 }
@@ -171,7 +171,7 @@ namespace EvreRex.TransparentControls
         protected virtual bool ShouldSerializeOpacity()
         {
             const byte defaultValue = 255;
-            return (this.mBorderOpacity != defaultValue);
+            return (this.mOpacity != defaultValue);
         }
 
         /// <summary>
@@ -405,36 +405,36 @@ namespace EvreRex.TransparentControls
             }
         }
 
-        private void DrawBackground(Graphics e, Rectangle numberRect, InkColor numberGradient, Color numberBorderColor)
+        private void DrawBackground(Graphics e, Rectangle rect, InkColor gradient, Color borderColor)
         {
             // Refresh background image
             if ((this.mBitmap == null))
             {
-                this.mBitmap = new Bitmap(numberRect.Width, numberRect.Height);
+                this.mBitmap = new Bitmap(rect.Width, rect.Height);
 
                 // Create temp graphics
                 using (Graphics tmpGraphics = System.Drawing.Graphics.FromImage(this.mBitmap))
                 {
                     // One pixel is taken off each dimension so the border's right and bottom edges
                     // stay inside the bitmap.
-                    Rectangle vRect = new Rectangle(0, 0, numberRect.Width - 1, numberRect.Height - 1);
+                    Rectangle vRect = new Rectangle(0, 0, rect.Width - 1, rect.Height - 1);
 
                     this.DrawCorrectBackground(tmpGraphics, new Point(0, 0));
-                    this.DrawStandardBorderAndFillRoundGradient(tmpGraphics, vRect, numberGradient, numberBorderColor);
+                    this.DrawStandardBorderAndFillRoundGradient(tmpGraphics, vRect, gradient, borderColor);
                 }
 
                 // Blend the fill over the parent into the cache, so children copy what the panel shows
-                if ((this.mBorderOpacity < 250))
+                if ((this.mOpacity < 250))
                 {
                     Bitmap fillBitmap = this.mBitmap;
-                    this.mBitmap = new Bitmap(numberRect.Width, numberRect.Height);
+                    this.mBitmap = new Bitmap(rect.Width, rect.Height);
                     using (Graphics tmpGraphics = System.Drawing.Graphics.FromImage(this.mBitmap))
                     {
                         // Copy the parent background to the cache
                         this.DrawCorrectBackground(tmpGraphics, new Point(0, 0));
 
                         // Draw image using transparency
-                        OpacityRenderer.DrawImageTransparent(tmpGraphics, fillBitmap, this.mBorderOpacity, 0, 0);
+                        OpacityRenderer.DrawImageTransparent(tmpGraphics, fillBitmap, this.mOpacity, 0, 0);
                     }
 
                     fillBitmap.Dispose();
@@ -442,48 +442,48 @@ namespace EvreRex.TransparentControls
             }
 
             // Draw the cached image
-            e.DrawImage(this.mBitmap, numberRect.X, numberRect.Y);
+            e.DrawImage(this.mBitmap, rect.X, rect.Y);
         }
 
         // Disegno sul device corrente
-        private void DrawBackgroundFromCached(Graphics e, Rectangle numberRect, InkColor numberGradient, Color numberBorderColor)
+        private void DrawBackgroundFromCached(Graphics e, Rectangle rect, InkColor gradient, Color borderColor)
         {
             // Prepare the cached background image
-            this.DrawBackgroundFromCached(numberRect, numberGradient, numberBorderColor);
+            this.DrawBackgroundFromCached(rect, gradient, borderColor);
 
             // Draw the cached image
-            e.DrawImage(this.mBitmap, numberRect.X, numberRect.Y);
+            e.DrawImage(this.mBitmap, rect.X, rect.Y);
         }
 
         // Disegno sul device this.OffscreenImage
-        private void DrawBackgroundFromCached(Rectangle numberRect, InkColor numberGradient, Color numberBorderColor)
+        private void DrawBackgroundFromCached(Rectangle rect, InkColor gradient, Color borderColor)
         {
             // Refresh background image
             if ((this.mBitmap == null))
             {
                 // Prepare the temp image
-                Bitmap osBitmap = new Bitmap(numberRect.Width, numberRect.Height);
+                Bitmap osBitmap = new Bitmap(rect.Width, rect.Height);
                 // The blend goes into a second bitmap over a fresh parent slice, so the cached
                 // result is final and needs only a plain copy on each paint.
                 using (Graphics tmpGraphics = System.Drawing.Graphics.FromImage(osBitmap))
                 {
-                    Rectangle vRect = new Rectangle(0, 0, numberRect.Width - 1, numberRect.Height - 1);
+                    Rectangle vRect = new Rectangle(0, 0, rect.Width - 1, rect.Height - 1);
 
                     // Copy the background to the control
                     this.DrawCorrectBackground(tmpGraphics, new Point(0, 0));
 
                     // Draw border and fill the background image
-                    this.DrawStandardBorderAndFillRoundGradient(tmpGraphics, vRect, numberGradient, numberBorderColor);
+                    this.DrawStandardBorderAndFillRoundGradient(tmpGraphics, vRect, gradient, borderColor);
                 }
 
                 // Prepare the temp image
-                this.mBitmap = new Bitmap(numberRect.Width, numberRect.Height);
+                this.mBitmap = new Bitmap(rect.Width, rect.Height);
                 
                 // Create temp graphics
                 using (Graphics tmpGraphics = System.Drawing.Graphics.FromImage(this.mBitmap))
                 {
                     // Draw transparent
-                    if ((this.mBorderOpacity >= 250))
+                    if ((this.mOpacity >= 250))
                     {
                         // Fast bitblt
                         tmpGraphics.DrawImage(osBitmap, 0, 0);
@@ -494,7 +494,7 @@ namespace EvreRex.TransparentControls
                         this.DrawCorrectBackground(tmpGraphics, new Point(0, 0));
 
                         // Draw the background image
-                        OpacityRenderer.DrawImageTransparent(tmpGraphics, osBitmap, this.mBorderOpacity, 0, 0);
+                        OpacityRenderer.DrawImageTransparent(tmpGraphics, osBitmap, this.mOpacity, 0, 0);
                     }
                 }
 
@@ -530,7 +530,7 @@ namespace EvreRex.TransparentControls
             e.DrawImage(awareParent.OffscreenImage, screenOffset.X, screenOffset.Y, destinationRect, GraphicsUnit.Pixel);
         }
 
-        private void DrawStandardBorderAndFillRoundGradient(Graphics e, Rectangle numberRect, InkColor numberRectColor, Color numberBorderColor)
+        private void DrawStandardBorderAndFillRoundGradient(Graphics e, Rectangle rect, InkColor gradient, Color borderColor)
         {
             if (System.Environment.OSVersion.Platform == PlatformID.WinCE)
             {
@@ -539,7 +539,7 @@ namespace EvreRex.TransparentControls
             }
 
             // Fills a rounded rectangle with gradient color.
-            mRoundRectangleDrawer.FillRoundRectangle(e, numberRect, this.mRadius, numberRectColor, numberBorderColor);
+            mRoundRectangleDrawer.FillRoundRectangle(e, rect, this.mRadius, gradient, borderColor);
         }
 
         private delegate void VistaPanelRepaintRealBackground();
