@@ -47,22 +47,22 @@ internal sealed class GestureHandler
         this.flickTimer.Tick += new EventHandler(this.OnFlickTick);
     }
 
-    internal int xf()
+    internal int GetScrollSpeed()
     {
         return this.scrollSpeed;
     }
 
-    internal void xg(int value)
+    internal void SetScrollSpeed(int value)
     {
         this.scrollSpeed = value;
     }
 
-    internal int xh()
+    internal int GetDeceleration()
     {
         return this.deceleration;
     }
 
-    internal void xi(int value)
+    internal void SetDeceleration(int value)
     {
         this.deceleration = value;
     }
@@ -70,7 +70,7 @@ internal sealed class GestureHandler
     /// <summary>
     /// Attaches the handler to a list; null detaches it.
     /// </summary>
-    internal void xk(IRowContainer owner)
+    internal void SetContainer(IRowContainer owner)
     {
         this.container = owner;
     }
@@ -78,7 +78,7 @@ internal sealed class GestureHandler
     /// <summary>
     /// Turns flicks on or off; with flicks off a release only ends the gesture.
     /// </summary>
-    internal void xm(bool enabled)
+    internal void SetFlickEnabled(bool enabled)
     {
         this.flickEnabled = enabled;
     }
@@ -86,7 +86,7 @@ internal sealed class GestureHandler
     /// <summary>
     /// Stops a running flick where it is.
     /// </summary>
-    internal void xp()
+    internal void StopFlick()
     {
         this.flickTimer.Enabled = false;
     }
@@ -94,9 +94,9 @@ internal sealed class GestureHandler
     /// <summary>
     /// Finger down: stops a flick and starts a new gesture at this point.
     /// </summary>
-    internal void xq(int x, int y)
+    internal void FingerDown(int x, int y)
     {
-        this.xp();
+        this.StopFlick();
         this.lastY = y;
         this.lastMoveTime = Environment.TickCount;
         this.velocity = 0;
@@ -106,7 +106,7 @@ internal sealed class GestureHandler
     /// Finger moved: the list scrolls by the distance, down when the finger moves up. The speed of
     /// this move, in pixels per flick step, is kept for the release.
     /// </summary>
-    internal void xr(int x, int y)
+    internal void FingerMove(int x, int y)
     {
         int distance = this.lastY - y;
         if (distance == 0)
@@ -124,9 +124,9 @@ internal sealed class GestureHandler
     /// Finger up: a quick last move starts a flick at that speed, at most scrollSpeed per step;
     /// anything else ends the gesture at once.
     /// </summary>
-    internal void xs(int x, int y)
+    internal void FingerUp(int x, int y)
     {
-        this.xr(x, y);
+        this.FingerMove(x, y);
         float unit = this.container.GetUnitSize().Height;
         int maximum = (int)(this.scrollSpeed * unit);
         this.step = Math.Max(-maximum, Math.Min(maximum, this.velocity));

@@ -309,22 +309,22 @@ internal sealed partial class RowListControl : UserControl, IRowContainer
 
     public int GetScrollSpeed()
     {
-        return this.gestureHandler.xf();
+        return this.gestureHandler.GetScrollSpeed();
     }
 
     public void SetScrollSpeed(int value)
     {
-        this.gestureHandler.xg(value);
+        this.gestureHandler.SetScrollSpeed(value);
     }
 
     public int GetScrollDeceleration()
     {
-        return this.gestureHandler.xh();
+        return this.gestureHandler.GetDeceleration();
     }
 
     public void SetScrollDeceleration(int value)
     {
-        this.gestureHandler.xi(value);
+        this.gestureHandler.SetDeceleration(value);
     }
 
     public bool GetUseGradientBackground()
@@ -555,7 +555,7 @@ internal sealed partial class RowListControl : UserControl, IRowContainer
     private void InitializeGestures()
     {
         this.gestureHandler = new GestureHandler(this);
-        this.gestureHandler.xm(true);
+        this.gestureHandler.SetFlickEnabled(true);
     }
 
     internal void BounceBack(object sender, EventArgs args)
@@ -618,7 +618,7 @@ internal sealed partial class RowListControl : UserControl, IRowContainer
         {
             if (!this.fingerDown && (-offset < (base.Height / 2)))
             {
-                this.gestureHandler.xp();
+                this.gestureHandler.StopFlick();
                 this.OnScrollEvent(ScrollEventKind.FingerLift);
             }
             if (-offset < base.Height)
@@ -630,7 +630,7 @@ internal sealed partial class RowListControl : UserControl, IRowContainer
         {
             if (!this.fingerDown && ((offset - this.maxScrollPosition) < (base.Height / 2)))
             {
-                this.gestureHandler.xp();
+                this.gestureHandler.StopFlick();
                 this.OnScrollEvent(ScrollEventKind.FingerLift);
             }
             if ((offset - this.maxScrollPosition) < base.Height)
@@ -767,7 +767,7 @@ internal sealed partial class RowListControl : UserControl, IRowContainer
         }
         else if (!this.fingerDown && (this.topOverscroll > (base.Height / 4)))
         {
-            this.gestureHandler.xp();
+            this.gestureHandler.StopFlick();
             this.OnScrollEvent(ScrollEventKind.FlickFinished);
         }
         else
@@ -1695,7 +1695,7 @@ internal sealed partial class RowListControl : UserControl, IRowContainer
             }
             else
             {
-                this.gestureHandler.xq(e.X, e.Y);
+                this.gestureHandler.FingerDown(e.X, e.Y);
                 base.OnMouseDown(e);
                 base.Focus();
             }
@@ -1713,7 +1713,7 @@ internal sealed partial class RowListControl : UserControl, IRowContainer
             {
                 this.tapStart = new Point(-1, -1);
             }
-            this.gestureHandler.xr(e.X, e.Y);
+            this.gestureHandler.FingerMove(e.X, e.Y);
         }
     }
 
@@ -1773,11 +1773,11 @@ internal sealed partial class RowListControl : UserControl, IRowContainer
             // With overscroll, the gesture stops and the list springs back.
             if ((this.topOverscroll == 0) && (this.bottomOverscroll == 0))
             {
-                this.gestureHandler.xs(e.X, e.Y);
+                this.gestureHandler.FingerUp(e.X, e.Y);
             }
             else
             {
-                this.gestureHandler.xp();
+                this.gestureHandler.StopFlick();
                 this.OnScrollEvent(ScrollEventKind.FlickFinished);
             }
             base.OnMouseUp(e);
@@ -1862,8 +1862,8 @@ internal sealed partial class RowListControl : UserControl, IRowContainer
 
     private void ReleaseResources()
     {
-        this.gestureHandler.xp();
-        this.gestureHandler.xk(null);
+        this.gestureHandler.StopFlick();
+        this.gestureHandler.SetContainer(null);
         if (null != this.inkRenderer)
         {
             this.inkRenderer.ala();
