@@ -117,7 +117,7 @@ internal sealed class GestureHandler
         this.velocity = (distance * FlickInterval) / Math.Max(now - this.lastMoveTime, 1);
         this.lastY = y;
         this.lastMoveTime = now;
-        this.container.ScrollTo(distance);
+        this.container.ScrollBy(distance);
     }
 
     /// <summary>
@@ -153,7 +153,7 @@ internal sealed class GestureHandler
             this.container.NotifyFlick(ScrollEventKind.FlickFinished);
             return;
         }
-        this.container.ScrollTo(this.step);
+        this.container.ScrollBy(this.step);
         this.step = (this.step * (100 - this.deceleration)) / 100;
     }
 }

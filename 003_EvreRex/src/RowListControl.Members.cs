@@ -191,7 +191,7 @@ internal sealed partial class RowListControl
     /// longer than the list is drawn in steps of at most its height, so no row is passed over
     /// undrawn and rows are gathered in order (a data source may read its rows forward only).
     /// </summary>
-    public void ScrollTo(int offset)
+    public void ScrollBy(int offset)
     {
         int step = Math.Sign(offset) * Math.Max(base.Height, 1);
         while (Math.Abs(offset) > Math.Abs(step))

@@ -54,7 +54,7 @@ internal enum ScrollEventKind
 
 internal interface IRowContainer
 {
-    void ScrollTo(int position);
+    void ScrollBy(int offset);
     void SetRowHeight(int height);
     void NotifyFlick(ScrollEventKind kind);
     void Refresh();
