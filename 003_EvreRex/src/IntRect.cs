@@ -23,12 +23,12 @@ struct IntRect
     }
 
     /// <summary>
-    /// The location comes from the amd and ame fields of cx, and the size comes from an IntPoint.
+    /// The location comes from an IntVector and the size comes from an IntPoint.
     /// </summary>
-    public IntRect(cx pos, IntPoint size)
+    public IntRect(IntVector pos, IntPoint size)
     {
-        this.X = pos.amd;
-        this.Y = pos.ame;
+        this.X = pos.X;
+        this.Y = pos.Y;
         this.Width = size.X;
         this.Height = size.Y;
     }
@@ -39,12 +39,12 @@ struct IntRect
     }
 
     /// <summary>
-    /// An out parameter lets callers fill a cx without first initializing it.
+    /// An out parameter lets callers fill an IntVector without first initializing it.
     /// </summary>
-    public void CopyLocationTo(out cx pos)
+    public void CopyLocationTo(out IntVector pos)
     {
-        pos.amd = X;
-        pos.ame = Y;
+        pos.X = X;
+        pos.Y = Y;
     }
 
     public void CopySizeTo(out IntPoint size)
@@ -102,9 +102,9 @@ struct IntRect
         return (px >= X) && (px < X + Width) && (py >= Y) && (py < Y + Height);
     }
 
-    public bool Contains(cx point)
+    public bool Contains(IntVector point)
     {
-        return Contains(point.amd, point.ame);
+        return Contains(point.X, point.Y);
     }
 
     /// <summary>
@@ -129,9 +129,9 @@ struct IntRect
         Height += 2 * dy;
     }
 
-    public void Inflate(cx incVal)
+    public void Inflate(IntVector incVal)
     {
-        Inflate(incVal.amd, incVal.ame);
+        Inflate(incVal.X, incVal.Y);
     }
 
     public bool IntersectWith(IntRect rectNext)
@@ -189,9 +189,9 @@ struct IntRect
         return !ansRect.IsEmpty();
     }
 
-    public void Offset(cx pos)
+    public void Offset(IntVector pos)
     {
-        Offset(pos.amd, pos.ame);
+        Offset(pos.X, pos.Y);
     }
 
     public void Offset(int dx, int dy)

@@ -1,8 +1,8 @@
 /// <summary>
-/// Two ints as IntRect uses them: a location (amd is x, ame is y) or an offset.
+/// Two ints as IntRect uses them: a location (X and Y) or an offset.
 /// </summary>
-internal struct cx
+internal struct IntVector
 {
-    public int amd;
-    public int ame;
+    public int X;
+    public int Y;
 }
