@@ -1505,7 +1505,7 @@ internal sealed partial class RowListControl : UserControl, IRowContainer
         }
         else
         {
-            graphics.FillRectangle(BrushCache.aks(SystemColors.Highlight), 0, top, base.ClientSize.Width - (this.GetScrollBar().Visible ? this.GetScrollBar().Size.Width : 0), height);
+            graphics.FillRectangle(BrushCache.GetBrush(SystemColors.Highlight), 0, top, base.ClientSize.Width - (this.GetScrollBar().Visible ? this.GetScrollBar().Size.Width : 0), height);
         }
     }
 
@@ -1543,14 +1543,14 @@ internal sealed partial class RowListControl : UserControl, IRowContainer
     {
         if (this.drawSeparators)
         {
-            graphics.DrawLine(BrushCache.akt(this.separatorColor), 0, top + height, base.ClientSize.Width - (this.GetScrollBar().Visible ? this.GetScrollBar().Size.Width : 0), top + height);
+            graphics.DrawLine(BrushCache.GetPen(this.separatorColor), 0, top + height, base.ClientSize.Width - (this.GetScrollBar().Visible ? this.GetScrollBar().Size.Width : 0), top + height);
         }
     }
 
     private void DrawEmptyText(Graphics graphics, int top)
     {
         SizeF size = graphics.MeasureString(this.emptyListText, this.emptyListFont);
-        graphics.DrawString(this.emptyListText, this.emptyListFont, BrushCache.aks(this.ForeColor), (((float) base.Width) - size.Width) / 2f, (float) top);
+        graphics.DrawString(this.emptyListText, this.emptyListFont, BrushCache.GetBrush(this.ForeColor), (((float) base.Width) - size.Width) / 2f, (float) top);
     }
 
     /// <summary>
@@ -1654,7 +1654,7 @@ internal sealed partial class RowListControl : UserControl, IRowContainer
     {
         if (this.useGradientBackground)
         {
-            EvreRex.GradientFill.apg(graphics, base.ClientRectangle, this.backgroundGradientStart, this.backgroundGradientEnd, this.backgroundGradientDirection);
+            EvreRex.GradientFill.Fill(graphics, base.ClientRectangle, this.backgroundGradientStart, this.backgroundGradientEnd, this.backgroundGradientDirection);
         }
     }
 

@@ -11,7 +11,7 @@ namespace EvreRex {
 
 		private static Dictionary<Color, Pen> pens = new Dictionary<Color, Pen>();
 
-		internal static SolidBrush aks(Color color) {
+		internal static SolidBrush GetBrush(Color color) {
 			SolidBrush brush;
 			if (!brushes.TryGetValue(color, out brush)) {
 				brush = new SolidBrush(color);
@@ -20,7 +20,7 @@ namespace EvreRex {
 			return brush;
 		}
 
-		internal static Pen akt(Color color) {
+		internal static Pen GetPen(Color color) {
 			Pen pen;
 			if (!pens.TryGetValue(color, out pen)) {
 				pen = new Pen(color);

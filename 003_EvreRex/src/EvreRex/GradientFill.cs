@@ -15,7 +15,7 @@ namespace EvreRex {
 		/// Fills the rectangle from start to end colour across or down it. The brush reaches one
 		/// pixel past each edge, so the last row or column does not wrap round to the start colour.
 		/// </summary>
-		internal static void apg(Graphics gr, Rectangle rect, Color start, Color end, FillDirection direction) {
+		internal static void Fill(Graphics gr, Rectangle rect, Color start, Color end, FillDirection direction) {
 			if ((rect.Width <= 0) || (rect.Height <= 0)) {
 				return;
 			}

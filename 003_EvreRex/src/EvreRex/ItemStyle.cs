@@ -158,7 +158,7 @@ namespace EvreRex {
 		/// </summary>
 		protected void FillItemBackground(Graphics gr, Rectangle rect, int offsetY) {
 			if (backColor.A != 0) {
-				gr.FillRectangle(BrushCache.aks(backColor), rect.X, rect.Y + offsetY, rect.Width, rect.Height);
+				gr.FillRectangle(BrushCache.GetBrush(backColor), rect.X, rect.Y + offsetY, rect.Width, rect.Height);
 			}
 		}
 

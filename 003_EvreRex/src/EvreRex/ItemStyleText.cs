@@ -149,7 +149,7 @@ namespace EvreRex {
 				format.Dispose();
 				return;
 			}
-			SolidBrush brush = BrushCache.aks(foreColor);
+			SolidBrush brush = BrushCache.GetBrush(foreColor);
 			gr.DrawString(value, font, brush, bounds, format);
 			format.Dispose();
 		}
