@@ -870,7 +870,7 @@ internal sealed partial class RowListControl : UserControl, IRowContainer
         for (int i = style.ItemStyles.Count - 1; i >= 0; i--)
         {
             ItemStyle itemStyle = style.ItemStyles[i];
-            if (itemStyle.aqh().Contains(x, y))
+            if (itemStyle.GetContentRect().Contains(x, y))
             {
                 return itemStyle.Name;
             }

@@ -30,7 +30,7 @@ namespace EvreRex {
 		/// <summary>
 		/// The DisplayMember of the styles that show a bound data source.
 		/// </summary>
-		internal string apq;
+		internal string displayMember;
 
 		public string Name {
 			get {
@@ -71,7 +71,7 @@ namespace EvreRex {
 		}
 
 		/// <summary>
-		/// Margins are in design units, like RowStyle.RowHeight; aqh scales them.
+		/// Margins are in design units, like RowStyle.RowHeight; GetContentRect scales them.
 		/// </summary>
 		public int MarginLeft {
 			get {
@@ -132,7 +132,7 @@ namespace EvreRex {
 		/// and the row style's height, less the scaled margins. Example: width 235, height 35, left
 		/// margin 222, top 9, bottom 10 at unit scale give (222, 9, 13, 16).
 		/// </summary>
-		internal Rectangle aqh() {
+		internal Rectangle GetContentRect() {
 			RowStyle rowStyle = parent.GetParent();
 			SizeF unit = RowListControl.unitSize;
 			int left = (int)(marginLeft * unit.Width);

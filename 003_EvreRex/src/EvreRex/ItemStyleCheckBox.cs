@@ -15,10 +15,10 @@ namespace EvreRex {
 
 		public string DisplayMember {
 			get {
-				return apq;
+				return displayMember;
 			}
 			set {
-				apq = value;
+				displayMember = value;
 			}
 		}
 
@@ -31,7 +31,7 @@ namespace EvreRex {
 		}
 
 		private void DrawCheckBox(Graphics gr, bool isChecked, int anOffsetY) {
-			Rectangle bounds = aqh();
+			Rectangle bounds = GetContentRect();
 			FillItemBackground(gr, bounds, anOffsetY);
 			int side = Math.Min(bounds.Width, bounds.Height);
 			Rectangle box = AlignRectangle(bounds, new Size(side, side));

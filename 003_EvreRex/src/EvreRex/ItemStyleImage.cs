@@ -28,7 +28,7 @@ namespace EvreRex {
 		/// The designer has no image list to draw from, so only the background is drawn.
 		/// </summary>
 		public virtual void DrawInDesginer(Graphics gr, int anOffsetY) {
-			FillItemBackground(gr, aqh(), anOffsetY);
+			FillItemBackground(gr, GetContentRect(), anOffsetY);
 		}
 
 		/// <summary>
@@ -36,7 +36,7 @@ namespace EvreRex {
 		/// background.
 		/// </summary>
 		public virtual void Draw(Graphics gr, RowItemImage aData, int anOffsetY) {
-			Rectangle bounds = aqh();
+			Rectangle bounds = GetContentRect();
 			FillItemBackground(gr, bounds, anOffsetY);
 			TImageList imageList = aData.TImageList;
 			if ((imageList == null) || (aData.ImageIndex < 0) || (aData.ImageIndex >= imageList.Images.Count)) {

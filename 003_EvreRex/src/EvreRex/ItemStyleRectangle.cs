@@ -73,7 +73,7 @@ namespace EvreRex {
 		}
 
 		private void DrawRectangle(Graphics gr, int anOffsetY) {
-			Rectangle bounds = aqh();
+			Rectangle bounds = GetContentRect();
 			FillItemBackground(gr, bounds, anOffsetY);
 			// One pixel narrower and lower, so the outline stays inside the item's bounds.
 			Rectangle rect = new Rectangle(bounds.X, bounds.Y + anOffsetY, bounds.Width - 1, bounds.Height - 1);

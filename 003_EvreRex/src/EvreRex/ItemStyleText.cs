@@ -97,15 +97,15 @@ namespace EvreRex {
 
 		public string DisplayMember {
 			get {
-				return apq;
+				return displayMember;
 			}
 			set {
-				apq = value;
+				displayMember = value;
 			}
 		}
 
 		protected virtual bool ShouldSerializeDisplayMember() {
-			return ((apq != null) && (apq.Length > 0));
+			return ((displayMember != null) && (displayMember.Length > 0));
 		}
 
 		public override void Dispose() {
@@ -117,7 +117,7 @@ namespace EvreRex {
 		}
 
 		public virtual void DrawInDesginer(Graphics gr, int anOffsetY) {
-			FillItemBackground(gr, aqh(), anOffsetY);
+			FillItemBackground(gr, GetContentRect(), anOffsetY);
 			DrawText(gr, Name, anOffsetY);
 		}
 
@@ -125,7 +125,7 @@ namespace EvreRex {
 		/// With no data the style's Name is drawn instead, the same as in the designer.
 		/// </summary>
 		public virtual void Draw(Graphics gr, RowItemText aData, int anOffsetY) {
-			FillItemBackground(gr, aqh(), anOffsetY);
+			FillItemBackground(gr, GetContentRect(), anOffsetY);
 			string text = Name;
 			if (aData != null) {
 				text = aData.Text;
@@ -140,7 +140,7 @@ namespace EvreRex {
 			if ((font == null) || (value == null) || (value.Length == 0)) {
 				return;
 			}
-			Rectangle bounds = aqh();
+			Rectangle bounds = GetContentRect();
 			// Bounds are item-relative; offsetY shifts them to the row's position on screen.
 			bounds.Y = (bounds.Y + offsetY);
 			StringFormat format = CreateStringFormat();
