@@ -1530,10 +1530,10 @@ internal sealed partial class RowListControl : UserControl, IRowContainer
                 Rectangle rectangle = new Rectangle(0, 0, bounds.Width - 1, bounds.Height - 1);
                 cursorGraphics.Clear(this.transparentKey);
                 // This static flag is set only for the duration of this render call.
-                InkRenderer.akw = true;
-                this.inkRenderer.alb(RenderQuality.Best);
-                this.inkRenderer.__n65e31ed0aca8a9174eb135fe(cursorGraphics, rectangle, this.GetCursorCornerRadius(), ink, borderInk);
-                InkRenderer.akw = false;
+                InkRenderer.RenderingCursorImage = true;
+                this.inkRenderer.SetQuality(RenderQuality.Best);
+                this.inkRenderer.FillGradient(cursorGraphics, rectangle, this.GetCursorCornerRadius(), ink, borderInk);
+                InkRenderer.RenderingCursorImage = false;
             }
         }
         graphics.DrawImage(this.cursorBitmap, bounds, 0, 0, this.cursorBitmap.Width, this.cursorBitmap.Height, GraphicsUnit.Pixel, this.cursorAttributes);
@@ -1866,7 +1866,7 @@ internal sealed partial class RowListControl : UserControl, IRowContainer
         this.gestureHandler.SetContainer(null);
         if (null != this.inkRenderer)
         {
-            this.inkRenderer.ala();
+            this.inkRenderer.Dispose();
         }
         if (null != this.emptyListFont)
         {

@@ -10,11 +10,11 @@ namespace EvreRex {
 		/// Set by the list only while it renders its cached cursor image; the shared painter draws
 		/// the same way either way.
 		/// </summary>
-		internal static bool akw;
+		internal static bool RenderingCursorImage;
 
 		private RenderQuality quality = RenderQuality.AntiAlias;
 
-		internal void alb(RenderQuality aQuality) {
+		internal void SetQuality(RenderQuality aQuality) {
 			quality = aQuality;
 		}
 
@@ -22,7 +22,7 @@ namespace EvreRex {
 		/// Fills the rectangle with the ink's four-colour gradient, corners rounded by the radius,
 		/// and outlines it in the border colour.
 		/// </summary>
-		internal void __n65e31ed0aca8a9174eb135fe(Graphics gr, Rectangle rect, float radius, InkColor ink, Color border) {
+		internal void FillGradient(Graphics gr, Rectangle rect, float radius, InkColor ink, Color border) {
 			RoundRectPainter.SetQuality(gr, quality);
 			RoundRectPainter.FillGradient(gr, rect, radius, ink.Color1, ink.Color2, ink.Color3, ink.Color4, border);
 		}
@@ -30,7 +30,7 @@ namespace EvreRex {
 		/// <summary>
 		/// Releases the renderer; it holds nothing beyond its quality.
 		/// </summary>
-		internal void ala() {
+		internal void Dispose() {
 		}
 	}
 }
