@@ -1,5 +1,5 @@
 // Stand-in for the Windows CE shell's tap-and-hold recognition (SHRecognizeGesture in
-// aygshell.dll), which this machine lacks. gv reads the pointer from the X server (Mono keeps no
+// aygshell.dll), which this machine lacks. IsTapAndHold reads the pointer from the X server (Mono keeps no
 // live button state while no messages are pumped) and reports a tap-and-hold when the left button
 // stays down near the press point for HoldTime. It takes nothing out of the message queue.
 using System;
@@ -24,7 +24,7 @@ internal static class ContextMenuHelper
 	[DllImport("libX11.so.6")]
 	private static extern bool XQueryPointer(IntPtr display, IntPtr window, out IntPtr root, out IntPtr child, out int rootX, out int rootY, out int winX, out int winY, out uint mask);
 
-	internal static bool gv(MouseEventArgs e, IntPtr hwnd)
+	internal static bool IsTapAndHold(MouseEventArgs e, IntPtr hwnd)
 	{
 		if (display == IntPtr.Zero)
 		{

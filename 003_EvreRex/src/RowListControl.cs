@@ -1689,7 +1689,7 @@ internal sealed partial class RowListControl : UserControl, IRowContainer
             this.tapTolerance = this.GetRowHeight(rowIndex) / 3;
             // When a context menu is set and the helper reports a tap-and-hold, the menu is shown
             // and the gesture handler does not see this press.
-            if ((null != this.ContextMenu) && ContextMenuHelper.gv(e, base.Handle))
+            if ((null != this.ContextMenu) && ContextMenuHelper.IsTapAndHold(e, base.Handle))
             {
                 this.ContextMenu.Show(this, new Point(e.X, e.Y));
             }
