@@ -1353,9 +1353,9 @@ internal sealed partial class RowListControl : UserControl, IRowContainer
                 break;
             }
             Row row = this.GetRow(index);
-            // A missing row, or one whose selectable field is set, ends drawing. Later rows are
+            // A missing row, or one whose needsBuild field is set, ends drawing. Later rows are
             // not drawn in this pass.
-            if ((row == null) || row.selectable)
+            if ((row == null) || row.needsBuild)
             {
                 break;
             }
@@ -1811,9 +1811,9 @@ internal sealed partial class RowListControl : UserControl, IRowContainer
             }
             Row row = this.GetRow(index);
             // A row is treated as the end of the list for hit testing when it is missing or its
-            // selectable field is set. DrawRows uses the same test, so clicks only land on rows
+            // needsBuild field is set. DrawRows uses the same test, so clicks only land on rows
             // that were actually drawn.
-            if ((row == null) || row.selectable)
+            if ((row == null) || row.needsBuild)
             {
                 return -1;
             }
@@ -2004,9 +2004,9 @@ internal sealed partial class RowListControl : UserControl, IRowContainer
     {
         if ((rowIndex >= 0) && (rowIndex < this.GetRowCount()))
         {
-            // Rows that are not cached yet, or whose selectable field is set, fall back to the
+            // Rows that are not cached yet, or whose needsBuild field is set, fall back to the
             // default normal style. This lets heights be measured without building the row.
-            return (((rowIndex >= this.GetRows().Count) || this.GetRows()[rowIndex].selectable) ? Row.DefaultNormalRowStyle : this.GetRows()[rowIndex].NormalRowStyle);
+            return (((rowIndex >= this.GetRows().Count) || this.GetRows()[rowIndex].needsBuild) ? Row.DefaultNormalRowStyle : this.GetRows()[rowIndex].NormalRowStyle);
         }
         return -1;
     }
@@ -2016,14 +2016,14 @@ internal sealed partial class RowListControl : UserControl, IRowContainer
         if ((rowIndex >= 0) && (rowIndex < this.GetRowCount()))
         {
             // Uses the same fallback as GetNormalStyleIndex, but for the default selected style.
-            return (((rowIndex >= this.GetRows().Count) || this.GetRows()[rowIndex].selectable) ? Row.DefaultSelectedRowStyle : this.GetRows()[rowIndex].SelectedRowStyle);
+            return (((rowIndex >= this.GetRows().Count) || this.GetRows()[rowIndex].needsBuild) ? Row.DefaultSelectedRowStyle : this.GetRows()[rowIndex].SelectedRowStyle);
         }
         return -1;
     }
 
     /// <summary>
     /// Returns the row for an index and builds it on demand through the parent TouchList. It does
-    /// this when the row is not cached yet or when its selectable field is set. A freshly built row
+    /// this when the row is not cached yet or when its needsBuild field is set. A freshly built row
     /// is stored and that field is cleared, so the next call returns the cached row. Out-of-range
     /// indexes and a failed build return null.
     /// </summary>
@@ -2031,13 +2031,13 @@ internal sealed partial class RowListControl : UserControl, IRowContainer
     {
         if ((rowIndex >= 0) && (rowIndex < this.GetRowCount()))
         {
-            if ((rowIndex >= this.GetRows().Count) || this.GetRows()[rowIndex].selectable)
+            if ((rowIndex >= this.GetRows().Count) || this.GetRows()[rowIndex].needsBuild)
             {
                 Row built = this.RequestRow(rowIndex);
                 if (built != null)
                 {
                     this.GetRows()[rowIndex] = built;
-                    this.GetRows()[rowIndex].selectable = false;
+                    this.GetRows()[rowIndex].needsBuild = false;
                 }
                 return built;
             }

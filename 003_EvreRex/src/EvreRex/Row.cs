@@ -44,7 +44,7 @@ namespace EvreRex {
         /// </summary>
         public Dictionary<string, RowItem> Items = new Dictionary<string, RowItem>();
         public int NormalRowStyle;
-        internal bool selectable = true;
+        internal bool needsBuild = true;
         public int SelectedRowStyle;
     }
 }

@@ -95,9 +95,9 @@ namespace EvreRex {
 		/// count of N.
 		/// </summary>
 		public int Add(Row anItem) {
-            // Rows added through the public Add and Insert are marked not selectable; AppendRow
-            // leaves selectable as it is.
-            anItem.selectable = false;
+            // Rows added through the public Add and Insert are marked built; AppendRow
+            // leaves needsBuild as it is.
+            anItem.needsBuild = false;
 			int index = List.Add(anItem);
 			anItem.SetRowIndex(index);
 			if (Count > m_parent.rowContainer.rowCount) {
@@ -140,7 +140,7 @@ namespace EvreRex {
 			// The container count grows by one here, while OnRemoveComplete lowers it, so the two
 			// stay in step only for rows added this way.
 			m_parent.rowContainer.rowCount++;
-            anItem.selectable = false;
+            anItem.needsBuild = false;
 			// The inserted row and the rows after it, which move up one, are given their new row
 			// index.
 			anItem.SetRowIndex(index);

@@ -1140,9 +1140,9 @@ namespace EvreRex
 
 				if (newRow != null)
 				{
-					// The inserted row is marked not selectable. A later ItemChanged notification
-					// for the same index clears its items and makes it selectable again.
-					newRow.selectable = false;
+					// The inserted row is marked built. A later ItemChanged notification
+					// for the same index clears its items and marks it to be built again.
+					newRow.needsBuild = false;
 
 					this.rowContainer.rowCount = this.DataManager.Count;
 					ForceRefresh();
@@ -1164,7 +1164,7 @@ namespace EvreRex
 				// Clearing the items makes BuildRow recreate them from the bound data on the next
 				// draw, so the changed values show up.
 				this.rowContainer.Rows[aIndex].Items.Clear();
-				this.rowContainer.Rows[aIndex].selectable = true;
+				this.rowContainer.Rows[aIndex].needsBuild = true;
 
 				ForceRefresh();
 			}
