@@ -16,7 +16,7 @@ namespace EvreRex {
 		/// RowListControl.unitSize.Height, so 32 at a unit height of 1.5 gives 48.
 		/// </summary>
 		private int m_RowHeight = 32;
-		private int m_additionalSeeableItems = 150;
+		private int m_RowWidth = 150;
 		private ItemChangedHandler m_RowStyleChanged;
 
 		// An Element containing a list of stated styles for this RowStyle
@@ -104,15 +104,14 @@ namespace EvreRex {
 		}
 
 		/// <summary>
-		/// Returns the field that holds additional visible items; the name does not match the
-		/// field.
+		/// The width the list last gave its rows (UpdateLayout); item rectangles are measured in it.
 		/// </summary>
 		internal int GetRowWidth() {
-			return m_additionalSeeableItems;
+			return m_RowWidth;
 		}
 
 		internal void SetRowWidth(int value) {
-			m_additionalSeeableItems = value;
+			m_RowWidth = value;
 		}
 
 		public ItemStyles ItemStyles {
