@@ -106,12 +106,11 @@ namespace EvreRex {
 			// paint only if is visible
 			if (!Visible) return;
 
-			// Despite its name, OuterRect holds the thumb rectangle, which is filled in
-			// ScrollBarColor.
-			Rectangle ouerRect = OuterRect;
+			// The thumb is filled in ScrollBarColor.
+			Rectangle thumbRect = ThumbRect;
 
 			using (System.Drawing.SolidBrush brush = new System.Drawing.SolidBrush(ScrollBarColor))
-				gr.FillRectangle(brush, ouerRect);
+				gr.FillRectangle(brush, thumbRect);
 
 			using (
 				System.Drawing.Pen pen = new System.Drawing.Pen(BorderColor)) {
@@ -126,7 +125,7 @@ namespace EvreRex {
 
 		#region Private helper
 
-		private Rectangle OuterRect {
+		private Rectangle ThumbRect {
 			get {
 				float minThumpSize, controlHeight, controlWidth;
 				minThumpSize = Size.Width;
