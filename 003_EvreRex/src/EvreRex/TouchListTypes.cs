@@ -61,33 +61,6 @@ internal interface IRowContainer
     SizeF GetUnitSize();
 }
 
-internal struct IntPoint2
-{
-    public int X;
-    public int Y;
-}
-
-/// <summary>
-/// Filled by IStream.Stat. Sequential layout matches the native storage statistics record; each
-/// IntPoint2 holds a file time as two 32-bit halves.
-/// </summary>
-[StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode)]
-internal struct StorageStat
-{
-    [MarshalAs(UnmanagedType.LPWStr)]
-    public string Name;
-    public int Type;
-    public long Size;
-    public IntPoint2 Modified;
-    public IntPoint2 Accessed;
-    public IntPoint2 Created;
-    public int GrfMode;
-    public int GrfLocksSupported;
-    public Guid ClassId;
-    public int StateBits;
-    public int Reserved;
-}
-
 internal struct LockedBitmapData
 {
     public uint Width;
@@ -200,24 +173,6 @@ namespace EvreRex
         uint Draw(IntPtr hdc, ref Rectangle dstRect, IntPtr NULL);
         uint PushIntoSink();
         uint GetThumbnail(uint thumbWidth, uint thumbHeight, out IImage thumbImage);
-    }
-
-    [ComImport]
-    [Guid("0000000c-0000-0000-C000-000000000046")]
-    [InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
-    internal interface IStream
-    {
-        void Read([Out] [MarshalAs(UnmanagedType.LPArray, SizeConst = 0)] byte[] pv, int cb, IntPtr pcbRead);
-        void Write([MarshalAs(UnmanagedType.LPArray, SizeConst = 0)] byte[] pv, int cb, IntPtr pcbWritten);
-        void Seek(long dlibMove, int dwOrigin, IntPtr plibNewPosition);
-        void SetSize(long libNewSize);
-        void CopyTo(IStream pstm, long cb, IntPtr pcbRead, IntPtr pcbWritten);
-        void Commit(int grfCommitFlags);
-        void Revert();
-        void LockRegion(long libOffset, long cb, int dwLockType);
-        void UnlockRegion(long libOffset, long cb, int dwLockType);
-        void Stat(out StorageStat pstatstg, int grfStatFlag);
-        void Clone(out IStream ppstm);
     }
 
     /// <summary>
