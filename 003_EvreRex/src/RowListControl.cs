@@ -1709,7 +1709,7 @@ internal sealed partial class RowListControl : UserControl, IRowContainer
         {
             // Movement beyond the tolerance on either axis cancels the tap. The gesture then
             // becomes a pure scroll.
-            if ((this.tapStart.Y != -1) && ((Math.Abs((int) (this.tapStart.Y - e.Y)) > this.tapTolerance) || (Math.Abs((int) (this.tapStart.X - e.X)) > this.tapTolerance)))
+            if ((this.tapStart.Y != -1) && ((Math.Abs(this.tapStart.Y - e.Y) > this.tapTolerance) || (Math.Abs(this.tapStart.X - e.X) > this.tapTolerance)))
             {
                 this.tapStart = new Point(-1, -1);
             }
@@ -1731,7 +1731,7 @@ internal sealed partial class RowListControl : UserControl, IRowContainer
         else if (!base.IsDisposed)
         {
             this.fingerDown = false;
-            if ((this.tapStart.Y != -1) && ((Math.Abs((int) (this.tapStart.Y - e.Y)) < this.tapTolerance) && (Math.Abs((int) (this.tapStart.X - e.X)) < this.tapTolerance)))
+            if ((this.tapStart.Y != -1) && ((Math.Abs(this.tapStart.Y - e.Y) < this.tapTolerance) && (Math.Abs(this.tapStart.X - e.X) < this.tapTolerance)))
             {
                 int rowTop;
                 int rowIndex = this.GetRowAt(e, out rowTop);

@@ -825,7 +825,7 @@ namespace EvreRex
 		private System.Drawing.SizeF GetScaleSize()
 		{
 			System.Drawing.SizeF originalSize = base.CurrentAutoScaleDimensions;
-			return new System.Drawing.SizeF((float)(originalSize.Width / 96), (float)(base.CurrentAutoScaleDimensions.Height / 96));
+			return new System.Drawing.SizeF(originalSize.Width / 96, base.CurrentAutoScaleDimensions.Height / 96);
 		}
 		#endregion
 
