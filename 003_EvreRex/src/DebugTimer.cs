@@ -40,8 +40,7 @@ internal sealed class DebugTimer
     /// </summary>
     public static int GetElapsed()
     {
-        int ret = Environment.TickCount - preTickCount;
-        return ret;
+        return Environment.TickCount - preTickCount;
     }
 
     /// <summary>
@@ -49,7 +48,6 @@ internal sealed class DebugTimer
     /// </summary>
     public static int GetElapsedTime()
     {
-        int ret = Environment.TickCount - preTickCount;
-        return ret;
+        return Environment.TickCount - preTickCount;
     }
 }

@@ -1387,8 +1387,7 @@ internal sealed partial class RowListControl : UserControl, IRowContainer
                         this.RequestRowItem(out item, index, itemStyles[j], isSelected);
                         row.Items.Add(name, item);
                     }
-                    ItemStyle drawStyle = itemStyles[j];
-                    this.DrawItem(graphics, item, index, drawStyle, top);
+                    this.DrawItem(graphics, item, index, itemStyles[j], top);
                 }
             }
             top += style.RowHeight;
@@ -1500,8 +1499,7 @@ internal sealed partial class RowListControl : UserControl, IRowContainer
         if (this.useGradientCursor)
         {
             Rectangle rect = new Rectangle(0, top, base.ClientSize.Width - (this.GetScrollBar().Visible ? this.GetScrollBar().Size.Width : 0), height);
-            Color inkColor = this.cursorInkColor.Color4;
-            this.DrawInkCursor(graphics, rect, this.cursorInkColor, inkColor);
+            this.DrawInkCursor(graphics, rect, this.cursorInkColor, this.cursorInkColor.Color4);
         }
         else
         {

@@ -74,11 +74,9 @@ internal sealed class TextRowSource : IGatheringItem
     /// <returns></returns>
     private RowData ParseRow(string itemString)
     {
-        string adjItem = itemString;
-
         // Format is "image|title|subtitle|image2". Fields after the fourth are ignored, and a
         // title containing '|' breaks the layout.
-        string[] spltItem = adjItem.Split('|');
+        string[] spltItem = itemString.Split('|');
         RowData ret = new RowData();
 
         if (spltItem.Length < 4)

@@ -261,10 +261,9 @@ namespace EvreRex {
 			text = text.Replace(Strings.dy(-1156665143), Strings.dy(-1156665304));
 			text = text.Replace(Strings.dy(-1156665135), Strings.dy(-1156665127));
 			text = text.Replace(Strings.dy(-1156665118), Strings.dy(-1156665110));
-			string source = text;
 			char[] separators = new char[1];
 			separators[0] = ' ';
-			string[] words = source.Split(separators);
+			string[] words = text.Split(separators);
 			// Capacity is only a hint; width is never zero here because DrawWrappedText returns
 			// early on zero width.
 			List<string> lines = new List<string>((text.Length / width));
